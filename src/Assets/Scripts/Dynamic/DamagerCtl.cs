@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class DamagerCtl : MonoBehaviour
+{
+    public eDamageType DamageType;
+    public int BaseDamage = 50;
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class LootCtl : MonoBehaviour {
+
+    void Start () {
+	
+	}
+
+    void Update () {
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class MyLogDialog : MonoBehaviour
+{
+    void Start() {
+    }
+    void Update() {
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class GameObjContainer : MonoBehaviour {
+    public GameObject[] GameObjs;
+    public GameObjContainer[] GameObjContainers;
+}

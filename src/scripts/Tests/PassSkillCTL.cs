@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class PassSkillCTL : MonoBehaviour {
+    eSkill SkillType;
+
+    void Init() {
+
+    }
+
+    void Update() {
+
+    }
+}
