@@ -165,6 +165,7 @@ public static class GV {
 		MissionLoader.LoadMissionsStaff();//Грузим предопределенные миссии
 		DoodlesLoader.LoadDoodlesStaff(); //Грузим типы врагов
         ArtefactLoader.LoadArtefactStaff();
+		CalcCountArtefacts();
 		//Грузим миссии игрока
 		cMissionsCtl.Load();
 		cMentorCtl.Load();

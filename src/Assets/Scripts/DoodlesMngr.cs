@@ -102,7 +102,7 @@ public class DoodlesMngr : MonoBehaviour {
         cMonsterCtl.cBossCtl = cBossCtl;
         cBossCtl.MiniBossHolded.Add(cMiniBoss.transform);
         csRoom.BossRoom = cMonsterCtl;
-        for(int i=0; i<cMonsterCtl.BossSP.Count; i++) {
+        for(int i=0; i<cMonsterCtl.BossSP.Length; i++) {
             GameObject cMiniBossHead = GetHeadMiniBoss(Vector3.zero, cMonsterCtl.BossSP[i], csRoom, cBossCtl);
             cBossCtl.MiniBossHolded.Add(cMiniBossHead.transform);
         }

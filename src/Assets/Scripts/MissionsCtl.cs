@@ -62,7 +62,7 @@ public class MissionsCtl : MonoBehaviour {
         }
         return r;
     }
-    public Mission_c GetMissionFromStaffByID(int cmID, eMisType cMisType) {
+    public Mission_c GetMissionFromStaffByID(int cmID, eMisType cMisType = 0) {
         List<MissionString> tmpM = GetMissionStuffByMid(cmID);
         Mission_c tM = new Mission_c();
         tM.mID = cmID;

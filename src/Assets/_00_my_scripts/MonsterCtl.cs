@@ -211,7 +211,7 @@ public class MonsterCtl : MonoBehaviour
 
     private int MAX_TRIES = 20;
 
-    public Vector3 GetRandomSp(int num_tries, bool cNotNeedCheck = false)
+    public Vector3 GetRandomSp(int num_tries = 0, bool cNotNeedCheck = false)
     {
         if (num_tries > MAX_TRIES)
         {

@@ -22,7 +22,7 @@ public class RunCtl : MonoBehaviour {
             }
         }
         yield return new WaitForSeconds(0.1f);
-        if (GV.GameStatus == tStatus.Computer) {
+        if (GV.GameStatus != tStatus.SceneWorlds) {
             GV.cDungeon.Init();
         }
     }
