@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -52,14 +54,6 @@ public static partial class Scenes {
 		for (int i = 0; i < n; i++) a[i] = Clip(name + i);
 		return a;
 	}
-	//Шаблон префаба: неактивен, переживает загрузку сцены, Instantiate дает активную копию
-	static GameObject Prefab(GameObject go) {
-		Engine.MarkPrefab(go);
-		return go;
-	}
-	static GameObject Prefab(string name, params Type[] comps) {
-		return Prefab(Obj(name, (Transform)null, comps));
-	}
 	static Collider Box(GameObject go, float sx, float sy, bool trigger = false) {
 		BoxCollider c = go.AddComponent<BoxCollider>();
 		c.size = new Vector3(sx, sy, 1f);
@@ -97,5 +91,48 @@ public static partial class Scenes {
 		if (t == typeof(Transform)) return Obj(name, parent).transform;
 		if (typeof(Component).IsAssignableFrom(t)) return Obj(name, parent).AddComponent(t);
 		throw new Exception("Fill: no maker for " + t.Name);
+	}
+}
+
+//Поля, как их отдает Unity после загрузки сцены: сериализуемые массивы и списки пустые, строки "", [Serializable] классы созданы
+public static partial class Scenes {
+	static void Serialized(GameObject go) {
+		foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>(true)) Serialized(mb, 0);
+	}
+	static void Serialized(object o, int depth) {
+		for (Type t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType) {
+			if (t.Assembly == typeof(GameObject).Assembly) break;
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+				if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
+				Type ft = f.FieldType;
+				object v = f.GetValue(o);
+				if (ft == typeof(string)) { if (v == null) f.SetValue(o, string.Empty); }
+				else if (ft.IsArray && ft.GetArrayRank() == 1 && IsSerializable(ft.GetElementType())) {
+					if (v == null) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (IsData(ft.GetElementType())) {
+						Array a = (Array)v;
+						for (int i = 0; i < a.Length; i++) a.SetValue(Data(ft.GetElementType(), a.GetValue(i), depth), i);
+					}
+				}
+				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsSerializable(ft.GetGenericArguments()[0])) {
+					if (v == null) f.SetValue(o, Activator.CreateInstance(ft));
+				}
+				else if (IsData(ft)) f.SetValue(o, Data(ft, v, depth));
+			}
+		}
+	}
+	//Сериализуемый класс данных: в Unity не бывает null
+	static bool IsData(Type t) {
+		return IsSerializable(t) && t.IsClass && !typeof(UnityEngine.Object).IsAssignableFrom(t) && t != typeof(string) && !t.IsPrimitive;
+	}
+	static object Data(Type t, object v, int depth) {
+		if (depth >= 7) return v;
+		if (v == null) v = t.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(t) : RuntimeHelpers.GetUninitializedObject(t);
+		Serialized(v, depth + 1);
+		return v;
+	}
+	static bool IsSerializable(Type t) {
+		if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(UnityEngine.Object).IsAssignableFrom(t)) return true;
+		return t.IsSerializable && !t.IsArray && !t.IsGenericType && !t.IsAbstract && !t.IsInterface && !typeof(Delegate).IsAssignableFrom(t);
 	}
 }

@@ -16,6 +16,7 @@ public static class Host {
 	public static void Start(string scene) {
 		Engine.Reset();
 		Engine.SceneBuilder = Scenes.Build;
+		if (scene == GV.cRunScene && GV.GameStatus == tStatus.SceneWorlds) GV.GameStatus = tStatus.none; //в забег, как кнопка запуска титульного экрана
 		SceneManager.LoadScene(scene);
 		for (int i = 0; i < 5; i++) Engine.Frame();
 	}
@@ -79,14 +80,16 @@ public static class Host {
 
 	public static string Look() {
 		StringBuilder sb = new StringBuilder();
-		sb.AppendLine("scene: " + SceneManager.GetActiveScene().name);
+		sb.AppendLine("scene: " + SceneManager.GetActiveScene().name + ", status " + GV.GameStatus);
 		GameObject[] all = Engine.Objects().Where(o => o.activeInHierarchy).ToArray();
 		foreach (GameObject go in all) {
+			if (Hidden(go.transform)) continue;
 			foreach (Text t in go.GetComponents<Text>()) {
 				if (t.enabled && !string.IsNullOrEmpty(t.text)) sb.AppendLine("text " + go.name + ": " + t.text.Replace("\n", " / "));
 			}
 		}
 		foreach (GameObject go in all) {
+			if (Hidden(go.transform)) continue;
 			foreach (Image im in go.GetComponents<Image>()) {
 				if (!im.enabled) continue;
 				string s = "image " + go.name + ": " + (im.sprite != null ? im.sprite.name : "-");
@@ -95,33 +98,54 @@ public static class Host {
 			}
 		}
 		Dungeon d = GV.cDungeon;
+		Transform trRoom = d != null && d.CurrentRoom != null && d.CurrentRoom.go != null ? d.CurrentRoom.go.transform : null;
 		if (d != null && d.CurrentRoom != null) {
 			Room r = d.CurrentRoom;
+			if (d.rooms != null) sb.AppendLine("dungeon: " + d.GetCountRooms() + " rooms, world " + GV.vSave.CurrWorld + " level " + GV.vSave.CurrLevel);
 			sb.AppendLine("room: " + (r.go != null ? r.go.name : "?") + ", type " + r.cRoomType + ", status " + r.GRStatus + ", grid " + r.x + " " + r.y + ", monsters left " + r.currMonsters);
 		}
 		HeroCtl h = GV.MyHero;
 		if (h != null) {
 			string hp = h.cHPCtl != null ? h.cHPCtl.currHP.ToString("0.#", ci) + "/" + h.cHPCtl.maxHP.ToString("0.#", ci) : "?";
-			sb.AppendLine("hero: at " + Pos(h.transform.position) + ", HP " + hp + ", mana " + h.HeroProps.MP + ", coins " + h.HeroProps.Coints + ", keys " + h.HeroProps.Key);
+			sb.AppendLine("hero: at " + Pos(h.transform.position, trRoom) + ", HP " + hp + ", mana " + h.HeroProps.MP + ", coins " + h.HeroProps.Coints + ", keys " + h.HeroProps.Key);
 		}
+		//Монстры и артефакты текущей комнаты (без подземелья - все)
+		if (trRoom != null) all = all.Where(o => In(o.transform, trRoom)).ToArray();
 		foreach (GameObject go in all) {
 			MonsterCtl m = go.GetComponent<MonsterCtl>();
 			BossCtl b = go.GetComponent<BossCtl>();
 			if (m == null && b == null) continue;
 			HP_ctl hc = go.GetComponent<HP_ctl>();
 			string n = m != null && m.DoodStr != null ? m.DoodStr.DoodName + " (" + m.DoodStr.DoodID + ")" : go.name;
-			sb.AppendLine((b != null ? "boss " : "monster ") + n + ": at " + Pos(go.transform.position) + (hc != null ? ", HP " + hc.currHP.ToString("0.#", ci) + "/" + hc.maxHP.ToString("0.#", ci) : ""));
+			sb.AppendLine((b != null ? "boss " : "monster ") + n + ": at " + Pos(go.transform.position, trRoom) + (hc != null ? ", HP " + hc.currHP.ToString("0.#", ci) + "/" + hc.maxHP.ToString("0.#", ci) : ""));
 		}
 		foreach (GameObject go in all) {
 			ArtefatCtl a = go.GetComponent<ArtefatCtl>();
 			if (a == null || a.bUsed) continue;
 			string n = a.ArtStr != null ? a.ArtStr.ArtID + " " + a.ArtStr.ArtName : go.name;
-			sb.AppendLine("artefact " + n + ": at " + Pos(go.transform.position) + (a.price > 0 ? ", price " + a.price : ""));
+			sb.AppendLine("artefact " + n + ": at " + Pos(go.transform.position, trRoom) + (a.price > 0 ? ", price " + a.price : ""));
 		}
 		return sb.ToString().TrimEnd();
 	}
 
-	static string Pos(Vector3 v) {
-		return v.x.ToString("0.##", ci) + " " + v.y.ToString("0.##", ci);
+	//Прозрачный CanvasGroup прячет Gui под собой
+	static bool Hidden(Transform t) {
+		for (; t != null; t = t.parent) {
+			CanvasGroup cg = t.GetComponent<CanvasGroup>();
+			if (cg != null && cg.enabled && cg.alpha <= 0f) return true;
+		}
+		return false;
+	}
+
+	static bool In(Transform t, Transform root) {
+		for (; t != null; t = t.parent) if (t == root) return true;
+		return false;
+	}
+
+	//Мировые координаты и (в подземелье) от центра комнаты
+	static string Pos(Vector3 v, Transform trRoom) {
+		string s = v.x.ToString("0.##", ci) + " " + v.y.ToString("0.##", ci);
+		if (trRoom != null) s += " (room " + (v.x - trRoom.position.x).ToString("0.##", ci) + " " + (v.y - trRoom.position.y).ToString("0.##", ci) + ")";
+		return s;
 	}
 }

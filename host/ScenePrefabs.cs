@@ -4,7 +4,8 @@ using UnityEngine;
 using UnityEngine.Audio;
 
 public static partial class Scenes {
-	//Префабы живут между загрузками сцен: строятся один раз (заново после Engine.Reset)
+	//Шаблоны префабов (Engine.MarkPrefab: неактивны, переживают загрузку сцены, Instantiate дает активную копию):
+	//строятся один раз (заново после Engine.Reset)
 	static Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 	static GameObject P(string name, Func<GameObject> make) {
 		GameObject go;
@@ -35,6 +36,9 @@ public static partial class Scenes {
 	#region PrefabCtl
 	static PrefabCtl RunPrefabCtl() {
 		PrefabCtl p = SoundPrefabCtl();
+		//Общие звуки (проклятие, покупка, эмбиент): поле скрыто в инспекторе, но его читают CurseCtl, GuiPreviewCtl, GameRoom
+		p.cAudioCtl = p.gameObject.AddComponent<AudioCtl>();
+		p.cAudioCtl.aAnother = Clips("common_", 5);
 		p.ClearSprite = Spr("clear");
 		p.QuestionMark = Spr("question");
 		p.RoomMiniSprites = Sprs("room_mini_", Enum.GetValues(typeof(eRoomType)).Length);
@@ -87,6 +91,7 @@ public static partial class Scenes {
 		foreach (eRoomType t in Enum.GetValues(typeof(eRoomType))) {
 			c.Obelisks[(int)t] = Cont(c.gameObject, "Obelisks" + t, t == eRoomType.first_Tutorial ? (w == 1 ? Hub() : null) : Obelisk(t));
 			GameObjContainer cw = Cont(c.gameObject, "RoomWalls" + t);
+			c.RoomWalls[(int)t] = cw;
 			cw.GameObjContainers = new GameObjContainer[2];
 			cw.GameObjContainers[(int)eRoomWallType.wall] = Cont(cw.gameObject, "wall", WallPlug());
 			cw.GameObjContainers[(int)eRoomWallType.door] = Cont(cw.gameObject, "door", Door(t == eRoomType.secret_room ? 1 : 0));
@@ -308,9 +313,7 @@ public static partial class Scenes {
 				hp.cAudioClips = new AudioClip[0];
 				hp.ColorDamage = Color.red;
 			}
-			if (t == eCellType.Destroyable || t == eCellType.Exploded || t == eCellType.Spikes || t == eCellType.Poison || t == eCellType.Killer) {
-				go.AddComponent<DamagerCtl>().DamageType = eDamageType.BurrelDmg;
-			}
+			go.AddComponent<DamagerCtl>().DamageType = eDamageType.BurrelDmg;
 			go.AddComponent<ObstacleCtl>().ObstacleType = t;
 			return go;
 		});

@@ -4,11 +4,14 @@ using UnityEngine.UI;
 
 public static partial class Scenes {
 	//Забег: подземелье, герой, контроллеры, префабы, Gui
-	static void SceneRun() {
+	public static void SceneRun() {
 		MainCamera();
 		PersistentControllers();
+		//Картинки артефактов по умолчанию (ArtefactLoader грузит папку Sprites)
+		Resources.Register("Sprites/spDefArt", Spr("spDefArt"));
+		Resources.Register("Sprites/spDefWeapon", Spr("spDefWeapon"));
 		GameObject goCtl = SaveControllers();
-		PrefabCtl cPrefab = RunPrefabCtl();
+		RunPrefabCtl();
 		goCtl.AddComponent<ArtefactMngr>().PreArt = ArtPrefab();
 		goCtl.AddComponent<DoodlesMngr>();
 		goCtl.AddComponent<DialogueCtl>();
@@ -39,7 +42,10 @@ public static partial class Scenes {
 		r.SprMinimap = Add<SpriteRenderer>("SprMinimap", goRoom);
 		r.SprFog = Add<SpriteRenderer>("SprFog", goRoom);
 		r.doorPortal = Portal("doorPortal", goRoom, new Vector3(0.5f, 1.5f, 0f));
-		r.doorPortalIn = Portal("doorPortalIn", goRoom, new Vector3(0.5f, -1.5f, 0f));
+		//Портал, из которого пришли: только картинка
+		r.doorPortalIn = Obj("doorPortalIn", goRoom);
+		r.doorPortalIn.transform.localPosition = new Vector3(0.5f, -1.5f, 0f);
+		Add<SpriteRenderer>("PortalSprite", r.doorPortalIn);
 		r.RoomWallsTr = Obj("RoomWalls", goRoom).transform;
 		WallHolder(r.RoomWallsTr, eDoorType.Left, new Vector3(-5.6f, 0f, 0f));
 		WallHolder(r.RoomWallsTr, eDoorType.Down, new Vector3(0.5f, -3.4f, 0f));
@@ -57,22 +63,21 @@ public static partial class Scenes {
 		return goRoom;
 	}
 
-	//Сторона комнаты: стена с проемом 1.6, в проеме стена или дверь (PrefabCtl.GetRandomWall), за ним выход
+	//Сторона комнаты: стена с проемом 1.6, в проеме стена или дверь (PrefabCtl.GetRandomWall) и выход
 	static void WallHolder(Transform parent, eDoorType t, Vector3 pos) {
 		GameObject go = Obj("Wall" + t, parent.gameObject);
 		go.transform.localPosition = pos;
 		go.AddComponent<WallHolderCtl>().DoorType = t;
 		bool bHor = t == eDoorType.Up || t == eDoorType.Down;
-		float side = t == eDoorType.Up || t == eDoorType.Right ? 1f : -1f;
 		for (int i = -1; i <= 1; i += 2) {
 			GameObject goPart = Obj("WallPart" + (i < 0 ? "A" : "B"), go);
 			goPart.layer = LayerMask.NameToLayer("Walls");
 			goPart.transform.localPosition = bHor ? new Vector3(i * 3.7f, 0f, 0f) : new Vector3(0f, i * 2.35f, 0f);
-			if (bHor) Box(goPart, 5.8f, 1f); else Box(goPart, 1f, 3.1f);
+			if (bHor) Box(goPart, 5.8f, 1.6f); else Box(goPart, 1.6f, 3.1f);
 		}
+		//Выход в середине проема: закрытая дверь его загораживает, выход соседней комнаты не задевает
 		GameObject goExit = Obj("Exit", go);
 		goExit.layer = LayerMask.NameToLayer("Door" + t);
-		goExit.transform.localPosition = bHor ? new Vector3(0f, side * 0.9f, 0f) : new Vector3(side * 0.9f, 0f, 0f);
 		if (bHor) Box(goExit, 1.6f, 0.6f, true); else Box(goExit, 0.6f, 1.6f, true);
 	}
 

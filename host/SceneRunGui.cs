@@ -204,7 +204,7 @@ public static partial class Scenes {
 			DropZone dz = Cell("Cell" + i, v.InvParent);
 			dz.cCanvasGroup = dz.gameObject.AddComponent<CanvasGroup>();
 			Draggable dr = Add<Draggable>("Item" + i, dz.gameObject);
-			dr.gameObject.AddComponent<GuiBtn>().cArtefactString = new ArtefactString();
+			dr.gameObject.AddComponent<GuiBtn>();
 			v.GridInv[i] = dz;
 		}
 		v.ListInv = new DropZone[0];

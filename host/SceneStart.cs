@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public static partial class Scenes {
 	//Титульный экран: язык и старт забега
-	static void SceneStart_01() {
+	public static void SceneStart_01() {
 		MainCamera();
 		SaveControllers();
 		GameObject goCanvas = Obj("Canvas", (Transform)null, typeof(Canvas));

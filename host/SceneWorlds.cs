@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 public static partial class Scenes {
 	//Экран профилей: список имен, язык, ввод имени с экранной клавиатурой
-	static void SceneWorlds() {
+	public static void SceneWorlds() {
 		MainCamera();
 		PersistentControllers();
 		SaveControllers();
@@ -79,7 +79,7 @@ public static partial class Scenes {
 	static PrefabCtl SoundPrefabCtl() {
 		PrefabCtl p = Obj("PrefabCtl", (Transform)null, typeof(PrefabCtl)).GetComponent<PrefabCtl>();
 		p.CurseAnim = new GameObject[10];
-		p.AudioPrefab = Prefab("AudioPrefab", typeof(AudioSource), typeof(DestroyAfter));
+		p.AudioPrefab = P("AudioPrefab", () => Obj("AudioPrefab", (Transform)null, typeof(AudioSource), typeof(DestroyAfter)));
 		return p;
 	}
 }

@@ -11,6 +11,9 @@ public static partial class Scenes {
 			case "SceneRun": SceneRun(); break;
 			default: throw new ArgumentException("no scene " + name);
 		}
+		//Загрузка сцены в Unity: поля инспектора не бывают null
+		foreach (GameObject go in Engine.Objects()) if (go.transform.parent == null) Serialized(go);
+		foreach (GameObject go in prefabs.Values) if (go != null) Serialized(go);
 	}
 
 	//Главная камера под родителем (Dungeon и HeroCtl двигают родителя)

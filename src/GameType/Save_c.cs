@@ -46,7 +46,7 @@ public class Save_c {
 //Общее сохранение для всех профилей (GV.vSaveGlobal, ключ GlobalSaveName + "O")
 [Serializable]
 public class Save_global_c {
-	public string[] Names;
+	public string[] Names = new string[100];
 	public string LastName;
 	public int SaveTime;
 	public float VolumeSound = 0.5f;					//0..1

@@ -221,9 +221,14 @@ namespace UnityEngine
 				boxes.Add(c.Bounds());
 			}
 			Dictionary<long, Contact> now = new Dictionary<long, Contact>();
-			for (int i = 0; i < live.Count; i++)
-				for (int j = i + 1; j < live.Count; j++)
+			// sweep along x: only boxes whose x ranges meet are compared
+			int[] order = new int[live.Count];
+			for (int i = 0; i < order.Length; i++) order[i] = i;
+			Array.Sort(order, (p, q) => boxes[p].x0.CompareTo(boxes[q].x0));
+			for (int oi = 0; oi < order.Length; oi++)
+				for (int oj = oi + 1; oj < order.Length && boxes[order[oj]].x0 < boxes[order[oi]].x1 + eps; oj++)
 				{
+					int i = order[oi], j = order[oj];
 					Rigidbody ra = owner[i], rb = owner[j];
 					if ((object)ra == null && (object)rb == null || (object)ra == rb) continue;
 					Collider a = live[i], b = live[j];
