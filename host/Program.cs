@@ -6,7 +6,7 @@ public static class Program {
 	public static void Main(string[] args) {
 		string cScene = args.Length > 0 ? args[0] : GV.cStartScene;
 		Host.Start(cScene);
-		Console.WriteLine("scene " + cScene + " (commands: press, axis, key, type, click, wait, look, quit)");
+		Console.WriteLine("scene " + cScene + " (commands: press, axis, key, type, click, drag, wait, look, quit)");
 		string cLine;
 		while ((cLine = Console.ReadLine()) != null) {
 			cLine = cLine.Trim();

@@ -149,7 +149,7 @@ public static partial class Scenes {
 		GameObject go = Obj(name, (Transform)null, typeof(DamagerCtl), typeof(DestroyAfter), typeof(PoolCtl));
 		go.layer = LayerMask.NameToLayer("Bullet");
 		go.GetComponent<DamagerCtl>().DamageType = t;
-		Body(go);
+		Body(go).mass = 0.02f; //легкая: сила выстрела (10-20) дает 10-20 м/с
 		Box(go, 0.3f, 0.3f, true);
 		Sound(go, "bullet");
 		BulletCtl b = go.AddComponent<BulletCtl>();
@@ -246,6 +246,7 @@ public static partial class Scenes {
 			hp.cAudioClips = new AudioClip[0];
 			hp.ColorDamage = Color.red;
 			hp.AnimDeathDelay = 0.2f;
+			hp.damagebreaktimertotal = 0.2f; //неуязвим, пока мигает от удара
 			hp.ShieldSP = Obj("ShieldSP", go).transform;
 			CurseCtl c = go.GetComponent<CurseCtl>();
 			Fill(c, "aCurseSp[10] spCurseDef");
@@ -258,6 +259,8 @@ public static partial class Scenes {
 			GameObject goW = Obj("WeaponHolder", go);
 			m.WeaponTr = goW.transform;
 			m.BulletSpawnPoints = bShooter ? new Transform[] { Obj("BulletSp", goW).transform } : new Transform[0];
+			m.bShoot = bShooter;
+			m.NeedRandomMove = false; //в агрессивной комнате идет на героя (стрелок при малом HP - вразброд)
 			m.PreBullet = P("DoodBullet", () => Bullet("DoodBullet", eDamageType.Doodledmg));
 			m.BossSP = new Transform[nSP];
 			for (int i = 0; i < nSP; i++) {
@@ -269,13 +272,36 @@ public static partial class Scenes {
 				b.cBossType = tBoss;
 				b.MiniBossHolded = new List<Transform>();
 				b.Survivors = new List<GameObject>();
-				b.BossBullets = new GameObject[] { Monster("Survivor", false, eBossType.None, 0) };
+				//Монах стреляет пулями, Библиотекарь призывает "выживших"
+				b.BossBullets = new GameObject[] { tBoss == eBossType.Monk ? m.PreBullet : Survivor() };
 				b.BossPhase1 = new GameObject[] { Obstacle(eCellType.Unbreakable) };
-				b.BossPhase2 = new GameObject[] { Explosion("BossExpl", 1.5f) };
+				b.BossPhase2 = new GameObject[] { Explosion("BossExpl", 1.5f), Explosion("BossExplSmall", 0.8f) };
 				b.BossPhase3 = new GameObject[0];
 				b.SpawnPointsDoodle = new Transform[0];
 				b.SpawnDelay = 2f;
 			}
+			return go;
+		});
+	}
+
+	//"Выживший" Библиотекаря: не монстр комнаты, бьет героя касанием, пока босс не сменит его дудлом
+	static GameObject Survivor() {
+		return P("Survivor", () => {
+			GameObject go = Obj("Survivor", (Transform)null, typeof(DamagerCtl));
+			go.tag = "MonsterKicker";
+			go.layer = LayerMask.NameToLayer("Damage");
+			go.GetComponent<DamagerCtl>().DamageType = eDamageType.Doodledmg;
+			CapsuleCollider c = go.AddComponent<CapsuleCollider>();
+			c.radius = 0.4f;
+			c.isTrigger = true;
+			Sound(go, "survivor");
+			HP_ctl hp = go.AddComponent<HP_ctl>();
+			hp.SpriteRenderers = new SpriteRenderer[] { Add<SpriteRenderer>("Body", go) };
+			hp.SpriteRenderers[0].sprite = Spr("survivor");
+			hp.HpAnimExplode = new GameObject[0];
+			hp.HpAnimParts = new GameObject[0];
+			hp.cAudioClips = new AudioClip[0];
+			hp.ColorDamage = Color.red;
 			return go;
 		});
 	}
@@ -358,8 +384,34 @@ public static partial class Scenes {
 			ObeliskCTL o = go.AddComponent<ObeliskCTL>();
 			o.SayObeliskMissionID = 200001 + 100 * ((int)t % 7);
 			o.goWorms = new GameObject[0];
+			//Лавка: товары лежат у обелиска, с ценой, не проданы (ArtefatCtl.isSold)
+			if (t == eRoomType.shop_room) {
+				ShopItem(go, 2, 3, new Vector3(-2.5f, -1f, 0f));
+				ShopItem(go, 2102, 5, new Vector3(2.5f, -1f, 0f));
+			}
+			//Комната заданий: случайное задание мира (MissionsCtl.SetRandomMission, в инспекторе - на кнопке)
+			if (t == eRoomType.quest_room) Btn("QuestGiver", go, null, () => GV.cMissionsCtl.SetRandomMission());
 			return go;
 		});
+	}
+
+	//Товар лавки: артефакт со строкой данных, ценой и gID, как их хранит префаб (Init - в ArtefatCtl.Start)
+	static void ShopItem(GameObject parent, int id, int price, Vector3 pos) {
+		GameObject go = Obj("ShopItem" + id, parent, typeof(GidCtl), typeof(DestroyAfter));
+		go.transform.localPosition = pos;
+		go.tag = "Things";
+		go.layer = LayerMask.NameToLayer("Things");
+		Box(go, 0.5f, 0.5f, true);
+		Sound(go, "art");
+		ArtefatCtl a = go.AddComponent<ArtefatCtl>();
+		string[] aLines = Resources.Load<TextAsset>("Artefacts").text.Split('\n');
+		a.ArtStr = new ArtefactString(Array.Find(aLines, l => l.StartsWith(id + ";")), aLines[0].Split(';'));
+		a.price = price;
+		a.isSold = false;
+		a.ArtSprite = Add<SpriteRenderer>("ArtSprite", go);
+		a.ArtSprite.sprite = Spr("sp" + a.ArtStr.ArtSprite);
+		a.ArtMinimap = Add<SpriteRenderer>("ArtMinimap", go);
+		go.GetComponent<GidCtl>().gID = id;
 	}
 
 	//Хаб первого мира: наставники (видны по GV.vSave.WormsVisible), сова обучения

@@ -43,7 +43,7 @@ public static partial class Scenes {
 			b.OnBtnClick.AddListener(() => g.OnSkillBtnClick(b));
 			g.SkillsBtns[i] = b;
 		}
-		g.goMapStates = new GameObject[] { Obj("MapSmall", goB), Obj("MapBig", goB) };
+		g.goMapStates = new GameObject[] { Img("MapSmall", goB, "map_small").gameObject, Img("MapBig", goB, "map_big").gameObject };
 		LogCtl cLog = goCtl.GetComponent<LogCtl>();
 		cLog.aLogPreview = new GuiPreviewLogCtl[5];
 		GameObject goLog = Obj("Log", goB);
@@ -105,7 +105,8 @@ public static partial class Scenes {
 		g.teTransition = Label("TransitionText", g.goTransition);
 		g.goTransition.SetActive(false);
 		g.GuiTheEnd = Add<GuiTheEndCtl>("GuiTheEnd", goCanvas);
-		Fill(g.GuiTheEnd, "TheEndText texCntItems texCntMonsters texCntMissions");
+		g.GuiTheEnd.TheEndText = Label("lang_TheEnd", g.GuiTheEnd.gameObject, "СХВАЧЕН!"); //переводится при старте сцены
+		Fill(g.GuiTheEnd, "texCntItems texCntMonsters texCntMissions");
 		g.GuiTheEnd.gameObject.SetActive(false);
 
 		MentorDialogs(goCanvas, goCtl.GetComponent<MentorCtl>());
@@ -192,10 +193,10 @@ public static partial class Scenes {
 			DropZone dz = Cell("Slot" + aSlots[i], v.DzParent);
 			dz.TypeDropZone = aSlots[i];
 			dz.SelIdx = i;
-			dz.spEquip = Img("Slot" + aSlots[i] + "Equip", dz.gameObject, "equip");
 			dz.texParamCnt = Label("Slot" + aSlots[i] + "Param", dz.gameObject);
 			dz.texBuffCnt = Label("Slot" + aSlots[i] + "Buff", dz.gameObject);
 			dz.texOverCnt = Label("Slot" + aSlots[i] + "Over", dz.gameObject);
+			dz.gameObject.AddComponent<Button>().onClick.AddListener(() => v.SelectEquip(dz));
 			v.ListDZ[i] = dz;
 		}
 		v.InvParent = Obj("Grid", v.gameObject);
@@ -275,6 +276,10 @@ public static partial class Scenes {
 			b.cCanvasGroup = b.gameObject.AddComponent<CanvasGroup>();
 			b.SomeObj = Obj(name + "AnswerMark" + i, b.gameObject);
 			b.SomeImage = Img(name + "AnswerRight" + i, b.gameObject, "right");
+			//Отметки верного (SomeImage) и неверного (cBtnImage) ответа видны после ответа
+			b.SomeImage.gameObject.SetActive(false);
+			b.cBtnImage.sprite = Spr("wrong");
+			b.cBtnImage.gameObject.SetActive(false);
 			b.OnBtnClick.AddListener(() => s.OnButtonsClick(b));
 			s.cAnswerBtns[i] = b.gameObject.AddComponent<Button>();
 		}

@@ -34,6 +34,8 @@ public static partial class Scenes {
 
 	//Сохранение GV.Save/GV.Load доходит до миссий и наставников
 	static GameObject SaveControllers() {
+		//Значки миссий (MissionLoader грузит папку MissionSigns в GV.Load)
+		for (int i = 1; i <= 5; i++) Resources.Register("MissionSigns/spMissionsign_" + i.ToString("D2"), Spr("spMissionsign_" + i.ToString("D2")));
 		return Obj("Controllers", (Transform)null, typeof(MissionsCtl), typeof(MentorCtl));
 	}
 }

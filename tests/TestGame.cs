@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Rewired;
 using Xunit;
@@ -16,6 +17,10 @@ public static class TestGame {
 		GV.isLoad = false;
 		GV.isShuttingDown = false;
 		GV.UserName = "FirstUser";
+		GV.iUseFarad = 0;
+		//загрузчики данных - как в новом процессе
+		foreach (Type t in new[] { typeof(LangLoader), typeof(LevelsLoader), typeof(AchiveLoader), typeof(MissionLoader), typeof(DoodlesLoader), typeof(ArtefactLoader), typeof(RandomCTL) })
+			t.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		Player pl = ReInput.players.GetPlayer(0);
 		foreach (string a in new[] { "MoveH", "MoveV", "ShootH", "ShootV" }) pl.SetAxis(a, 0f);
 		UnityEngine.Random.InitState(seed);

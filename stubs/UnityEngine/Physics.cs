@@ -199,6 +199,14 @@ namespace UnityEngine
 		internal static void Step()
 		{
 			float dt = Time.fixedDeltaTime;
+			List<Collider> live = new List<Collider>();
+			List<Rigidbody> owner = new List<Rigidbody>();
+			foreach (Collider c in Engine.cols)
+			{
+				if (!Live(c)) continue;
+				live.Add(c);
+				owner.Add(c.attachedRigidbody);
+			}
 			foreach (Rigidbody r in Engine.bodies.ToArray())
 			{
 				if (r.destroyed || !r.go.activeInHierarchy) continue;
@@ -207,44 +215,92 @@ namespace UnityEngine
 				if (r.isKinematic) continue;
 				r.velocity += dv;
 				if (r.drag > 0f) r.velocity *= Math.Max(0f, 1f - r.drag * dt);
-				if (r.velocity != Vector3.zero) r.transform.position += r.velocity * dt;
+				if (r.velocity != Vector3.zero) Move(r, dt, live, owner);
 				if (r.angularVelocity != Vector3.zero) r.transform.rotation = Quaternion.Euler(r.angularVelocity * (57.29578f * dt)) * r.transform.rotation;
 			}
-			List<Collider> live = new List<Collider>();
-			List<Rigidbody> owner = new List<Rigidbody>();
 			List<Box> boxes = new List<Box>();
-			foreach (Collider c in Engine.cols)
-			{
-				if (!Live(c)) continue;
-				live.Add(c);
-				owner.Add(c.attachedRigidbody);
-				boxes.Add(c.Bounds());
-			}
-			Dictionary<long, Contact> now = new Dictionary<long, Contact>();
-			// sweep along x: only boxes whose x ranges meet are compared
-			int[] order = new int[live.Count];
-			for (int i = 0; i < order.Length; i++) order[i] = i;
-			Array.Sort(order, (p, q) => boxes[p].x0.CompareTo(boxes[q].x0));
-			for (int oi = 0; oi < order.Length; oi++)
-				for (int oj = oi + 1; oj < order.Length && boxes[order[oj]].x0 < boxes[order[oi]].x1 + eps; oj++)
+			foreach (Collider c in live) boxes.Add(c.Bounds());
+			// grid of cells: only boxes in a shared cell are compared, and only pairs with a body
+			Dictionary<long, List<int>> grid = new Dictionary<long, List<int>>();
+			for (int i = 0; i < live.Count; i++)
+				foreach (long cell in Cells(boxes[i]))
 				{
-					int i = order[oi], j = order[oj];
-					Rigidbody ra = owner[i], rb = owner[j];
-					if ((object)ra == null && (object)rb == null || (object)ra == rb) continue;
-					Collider a = live[i], b = live[j];
-					if (GetIgnoreLayerCollision(a.go.layer, b.go.layer)) continue;
-					if (boxes[i].OverlapX(boxes[j]) <= -eps || boxes[i].OverlapY(boxes[j]) <= -eps) continue;
-					Contact k = new Contact();
-					k.a = a;
-					k.b = b;
-					k.trigger = a.isTrigger || b.isTrigger;
-					now[Key(a, b)] = k;
-					if (!k.trigger) Separate(a, ra, b, rb);
+					List<int> l;
+					if (!grid.TryGetValue(cell, out l)) grid[cell] = l = new List<int>();
+					l.Add(i);
 				}
+			int[] seen = new int[live.Count];
+			for (int i = 0; i < seen.Length; i++) seen[i] = -1;
+			Dictionary<long, Contact> now = new Dictionary<long, Contact>();
+			for (int i = 0; i < live.Count; i++)
+			{
+				if ((object)owner[i] == null) continue;
+				foreach (long cell in Cells(boxes[i]))
+					foreach (int j in grid[cell])
+					{
+						if (j == i || seen[j] == i) continue;
+						seen[j] = i;
+						Rigidbody ra = owner[i], rb = owner[j];
+						if ((object)rb != null && j < i || (object)ra == rb) continue;
+						Collider a = live[i], b = live[j];
+						if (GetIgnoreLayerCollision(a.go.layer, b.go.layer)) continue;
+						if (boxes[i].OverlapX(boxes[j]) <= -eps || boxes[i].OverlapY(boxes[j]) <= -eps) continue;
+						Contact k = new Contact();
+						k.a = a;
+						k.b = b;
+						k.trigger = a.isTrigger || b.isTrigger;
+						now[Key(a, b)] = k;
+						if (!k.trigger) Separate(a, ra, b, rb);
+					}
+			}
 			foreach (KeyValuePair<long, Contact> p in now) Notify(p.Value, contacts.ContainsKey(p.Key) ? "Stay" : "Enter");
 			foreach (KeyValuePair<long, Contact> p in contacts)
 				if (!now.ContainsKey(p.Key) && Live(p.Value.a) && Live(p.Value.b)) Notify(p.Value, "Exit");
 			contacts = now;
+		}
+
+		const float cell = 2f, slice = 0.2f;
+
+		static IEnumerable<long> Cells(Box b)
+		{
+			for (long x = (long)Math.Floor(b.x0 / cell); x <= (long)Math.Floor(b.x1 / cell); x++)
+				for (long y = (long)Math.Floor(b.y0 / cell); y <= (long)Math.Floor(b.y1 / cell); y++)
+					yield return (x << 32) ^ (y & 0xffffffffL);
+		}
+
+		// A fast body moves in slices no longer than a thin wall, each pushed out of the solids it meets, so it cannot pass through them.
+		static void Move(Rigidbody r, float dt, List<Collider> live, List<Rigidbody> owner)
+		{
+			float len = (r.velocity * dt).magnitude;
+			if (len <= slice)
+			{
+				r.transform.position += r.velocity * dt;
+				return;
+			}
+			int n = (int)Math.Ceiling(len / slice);
+			Vector3 d = r.velocity * dt;
+			List<Collider> mine = new List<Collider>(), near = new List<Collider>();
+			for (int i = 0; i < live.Count; i++) if ((object)owner[i] == r && !live[i].isTrigger) mine.Add(live[i]);
+			// the solids within the swept area
+			foreach (Collider a in mine)
+			{
+				Box b0 = a.Bounds();
+				Box sw = new Box(Math.Min(b0.x0, b0.x0 + d.x), Math.Min(b0.y0, b0.y0 + d.y), Math.Max(b0.x1, b0.x1 + d.x), Math.Max(b0.y1, b0.y1 + d.y));
+				for (int j = 0; j < live.Count; j++)
+				{
+					Collider b = live[j];
+					if ((object)owner[j] == r || b.isTrigger || near.Contains(b) || GetIgnoreLayerCollision(a.go.layer, b.go.layer)) continue;
+					Box bb = b.Bounds();
+					if (sw.OverlapX(bb) > 0f && sw.OverlapY(bb) > 0f) near.Add(b);
+				}
+			}
+			for (int k = 0; k < n && r.velocity != Vector3.zero; k++)
+			{
+				r.transform.position += r.velocity * (dt / n);
+				foreach (Collider a in mine)
+					foreach (Collider b in near)
+						if (!GetIgnoreLayerCollision(a.go.layer, b.go.layer)) Separate(a, r, b, b.attachedRigidbody);
+			}
 		}
 
 		static long Key(Collider a, Collider b)

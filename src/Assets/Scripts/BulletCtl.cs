@@ -122,7 +122,7 @@ public class BulletCtl : MonoBehaviour {
 		if (
 			cParentBullet.Mod1 == eMod.Arc ||
 			cParentBullet.Mod2 == eMod.Arc ||
-			cParentBullet.Mod3 == eMod.Arc
+			cParentBullet.Mod3 == eMod.Arc || cParentBullet.ModWeapon == eMod.Arc
 			) isUseArc = true;
 		if (
 			cParentBullet.Mod1 == eMod.FragAmmo4 ||

@@ -231,7 +231,7 @@ public class MissionsCtl : MonoBehaviour {
                 ShowFinish = true;
                 AchiveLoader.SetCntValue((eLocType)GV.vSave.InWorld, GV.MyHeroWeapon.WeaponType, eSkill.None, 0, eAchCntType.QuizCnt, 1, false);
                 AchiveLoader.Save();
-                GetPrize(m.mID);
+                m.bFinished = true; GetPrize(m.mID);
             } else if (bNeed && m.cMissionName != string.Empty && m.cMissionName != "-1" && m.bOnlySays) {
                 GV.cGuiCtl.DoInfo(m.cMissionName, MissionLoader.GetSprite(m.cMissionSprite), GV.cPrefabCtl.InfoBgSprites[3], GV.cPrefabCtl.InfoBgAudio[3], 6f, true, LangLoader.GI.CheckAndReplace("Новое откровение в Геофронте!"));
             }

@@ -363,7 +363,7 @@ public class MonsterCtl : MonoBehaviour
                                 }
 
                             if (DoodStr.tDoodMove == eDoodMove.Diagonal)//по диагонали
-                                vDir = new Vector2(Mathf.Sin(45) * vDir.x, Mathf.Cos(45) * vDir.y);
+                                vDir = new Vector2(Mathf.Sin(45 * Mathf.Deg2Rad) * vDir.x, Mathf.Cos(45 * Mathf.Deg2Rad) * vDir.y);
 
                             if (Weakness != 0)
                                 vDir /= Weakness;

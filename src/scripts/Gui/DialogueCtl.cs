@@ -286,7 +286,7 @@ public class DialogueCtl : MonoBehaviour {
                                 cMyQuizDialog.GetComponent<MySayDialog>().SelectedBtn.GetComponent<GuiBtn>().cBtnImage.gameObject.SetActive(true);
                             }
                         }
-                        mMySayDialog.cAnswerTextObj.GetComponentInChildren<UnityEngine.UI.Text>().text = string.Empty;
+                        mMySayDialog.cAnswerTextObj.GetComponentInChildren<UnityEngine.UI.Text>(true).text = string.Empty;
                         mMySayDialog.cAnswerTextObj.SetActive(true);
                         mMySayDialog.cAnswerObj.SetActive( true);
                         cMyQuizDialog.GetComponent<MySayDialog>().SelectedBtn.GetComponent<GuiBtn>().SomeObj.SetActive(false);

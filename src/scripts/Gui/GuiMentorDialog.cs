@@ -115,7 +115,7 @@ public class GuiMentorDialog : MonoBehaviour {
             LastSelBtn.transform.localScale = Vector3.one;
         }
 
-        teCnt.text = (SelectedIdx).ToString() + "/" + (WorkList.Count).ToString();
+        teCnt.text = (SelectedIdx + 1).ToString() + "/" + (WorkList.Count).ToString();
     }
 
     public void NextBtn() {

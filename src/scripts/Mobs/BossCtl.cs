@@ -449,7 +449,7 @@ public class BossCtl : MonoBehaviour
             }
             if (Survivors.Count > 0)
             {
-                Init(false);
+                maxHP = 0; Init(false);
             }
         }
 

@@ -131,7 +131,7 @@ public class PrefabCtl : MonoBehaviour {
     }
 
     int MAX_TRIES = 400; //для рандомного места, если занято тоже место
-    public Vector3 GetRandomSp(int num_tries, Transform TrFrom, float fRadius, Vector3 cOffSet = default, bool bNeedLocal = false, float fRadiusOverlap = 0.35f, Transform TrCheck = null) {
+    public Vector3 GetRandomSp(int num_tries, Transform TrFrom, float fRadius, Vector3 cOffSet = default, bool bNeedLocal = true, float fRadiusOverlap = 0.35f, Transform TrCheck = null) {
         if (num_tries > MAX_TRIES) return Vector3.zero;
         int n = num_tries;
         Vector3 cPos = TrFrom.localPosition;

@@ -196,7 +196,7 @@ public class HeroCtl : MonoBehaviour
             cHPCtl.currHP = cHPCtl.maxHP;
 
         // востанавливаем кол-во MP = Stat_maxMP.
-        HeroProps.MP = maxMP;
+        HeroProps.MP = maxMP; ChangeMP(0); cHPCtl.ChangeHP(0);
 
         // Обновляем индикаторы скилов.
         GV.cGuiCtl.RefreshSkillBtns();

@@ -78,6 +78,12 @@ public class GuiCtl : MonoBehaviour
 		else if (GV.cAllControllers.pInGame.GetButtonDown("ButtonNextMenu")) ShowPause(true);
 	}
 
+	//Реальные HP, MP и атака в инвентаре - сразу после смены экипировки
+	void LateUpdate()
+	{
+		if (GuiInv.gameObject.activeSelf) GuiInv.SetRealParam();
+	}
+
 	#endregion
 
 	#region Функции

@@ -75,7 +75,7 @@ public class GuiPreviewChest : MonoBehaviour
 
     public void DoOpen()
     {
-        if (GV.MyHero.HeroProps.Key >= 1)
+        if (!tmpOb.Used && GV.MyHero.HeroProps.Key >= 1)
         {
             GV.MyHero.HeroProps.Key = GV.MyHero.HeroProps.Key - 1;
 

@@ -277,7 +277,7 @@ public class GuiPreviewCtl : MonoBehaviour
             return;
         }
 
-        if (tmpArt.price >0 && (tmpArt.price <= GV.MyHero.HeroProps.Coints))
+        if (!tmpArt.isSold && tmpArt.price >0 && (tmpArt.price <= GV.MyHero.HeroProps.Coints))
         {
             GV.MyHero.HeroProps.Coints = GV.MyHero.HeroProps.Coints - tmpArt.price;
             if (GV.MyHero.HeroProps.Coints < 0)
