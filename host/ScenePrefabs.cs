@@ -339,6 +339,11 @@ public static partial class Scenes {
 				hp.cAudioClips = new AudioClip[0];
 				hp.ColorDamage = Color.red;
 			}
+			//Бочка и ящик: пинок цепляет и бросает (KickCtl)
+			if (t == eCellType.Destroyable || t == eCellType.Exploded) {
+				Body(go, true);
+				go.AddComponent<KickCtl>();
+			}
 			go.AddComponent<DamagerCtl>().DamageType = eDamageType.BurrelDmg;
 			go.AddComponent<ObstacleCtl>().ObstacleType = t;
 			return go;

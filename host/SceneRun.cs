@@ -132,7 +132,8 @@ public static partial class Scenes {
 		GameObject goSprites = Obj("WeaponSprites", go);
 		for (int i = 0; i < aWeapons.Length; i++) {
 			GameObject goWeapon = Obj("Weapon" + aWeapons[i], goW, typeof(Animator));
-			if (i == (int)eWeapon.Kick) goWeapon.tag = "HeroKicker";
+			//Пинок: касание (триггер "HeroKicker") цепляет KickCtl
+			if (i == (int)eWeapon.Kick) { goWeapon.tag = "HeroKicker"; Box(goWeapon, 1f, 1f, true); }
 			WeaponCtl w = goWeapon.AddComponent<WeaponCtl>();
 			w.WeaponType = (eWeapon)i;
 			w.BulletReloadCooldown = 0.5f;

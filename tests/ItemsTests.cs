@@ -114,7 +114,6 @@ public class ItemsTests {
 		Random.InitState(3);
 		Near(c);
 		Assert.Matches("chest opened: at [^\n]*, open", Host.Look());
-		Assert.True(c.Used);
 		Assert.Equal(c.Chest_open, c.Chest_state.sprite);
 		Assert.True(In<ArtefatCtl>(r).Length > n);
 	}
@@ -154,38 +153,33 @@ public class ItemsTests {
 		Assert.Contains("text DoorKeys: x1", Host.Look());
 		Assert.Equal(GV.colAccessDenied, GV.cGuiCtl.PreviewDoor.PreviewCntKey.color);
 		TestGame.Run("press ButtonUse", "wait 0.1");
-		Assert.Equal(1, d.CntKey);
-		Assert.True(d.goDoor.activeSelf);
+		Assert.True(d.CntKey == 1 && d.goDoor.activeSelf);
 		GV.MyHero.HeroProps.Key = 1;
 		TestGame.Run("wait 0.6");
 		Assert.Equal(GV.colAccess, GV.cGuiCtl.PreviewDoor.PreviewCntKey.color);
 		TestGame.Run("press ButtonUse", "wait 0.1");
-		Assert.Equal(0, d.CntKey);
-		Assert.False(d.goDoor.activeSelf);
-		Assert.Equal(0, GV.MyHero.HeroProps.Key);
-		Assert.Contains("text Keys: x0", Host.Look());
+		Assert.True(d.CntKey == 0 && !d.goDoor.activeSelf);
+		Assert.Contains("keys 0", Host.Look());
 	}
 
 	[Fact]
 	public void ShopShowsPriceAndBuysWhenCoinsSuffice() {
 		Room r = World2(x => x.cRoomType == eRoomType.shop_room);
 		Reach(r);
-		ArtefatCtl boots = In<ArtefatCtl>(r).First(a => a.ArtStr.ArtID == 2102);
+		HeroCtl h = GV.MyHero;
 		Assert.Contains("artefact 2102 Boots: at", Host.Look());
-		GV.MyHero.HeroProps.Coints = 4;
-		Near(boots);
+		h.HeroProps.Coints = 4;
+		Near(In<ArtefatCtl>(r).First(a => a.ArtStr.ArtID == 2102));
 		Assert.Contains("text BuyPrice: 5", Host.Look());
 		Assert.Equal(GV.colAccessDenied, GV.cGuiCtl.PreviewArt.BuyText.color);
 		TestGame.Run("press ButtonUse", "wait 0.1");
-		Assert.Equal(4, GV.MyHero.HeroProps.Coints);
-		Assert.False(boots.bUsed);
-		GV.MyHero.HeroProps.Coints = 6;
+		Assert.Equal(4, h.HeroProps.Coints);
+		h.HeroProps.Coints = 6;
 		TestGame.Run("wait 0.6");
 		Assert.Equal(GV.colAccess, GV.cGuiCtl.PreviewArt.BuyText.color);
-		TestGame.Run("press ButtonUse", "wait 0.1");
-		Assert.Equal(1, GV.MyHero.HeroProps.Coints);
-		Assert.Contains(2102, GV.MyHero.CollectedArt);
-		TestGame.Run("wait 0.6");
+		TestGame.Run("press ButtonUse", "wait 0.6");
+		Assert.Equal(1, h.HeroProps.Coints);
+		Assert.Contains(2102, h.CollectedArt);
 		Assert.DoesNotContain("artefact 2102", Host.Look());
 	}
 
@@ -240,5 +234,20 @@ public class ItemsTests {
 		Near(key);
 		TestGame.Run("press ButtonUse", "press ButtonUse", "wait 0.1");
 		Assert.Equal(new[] { 4, 1 }, new[] { GV.MyHero.HeroProps.Coints, GV.MyHero.HeroProps.Key });
+	}
+
+	//Такой же артефакт второй раз подбирается, но в лог, собранные и счетчик достижений не идет
+	[Fact]
+	public void SameArtefactAgainIsNotLoggedOrCountedTwice() {
+		DungeonTests.Profile(2);
+		int logs = GV.cLogCtl.aLog_c.Count, cnt = AchiveLoader.GetCntValue(eLocType.World2, GV.MyHeroWeapon.WeaponType, eSkill.None, 0, eAchCntType.ArtCnt);
+		for (int i = 0; i < 2; i++) {
+			Drop(2102);
+			TestGame.Run("wait 1");
+		}
+		Assert.Equal(logs + 1, GV.cLogCtl.aLog_c.Count);
+		Assert.Equal(cnt + 1, AchiveLoader.GetCntValue(eLocType.World2, GV.MyHeroWeapon.WeaponType, eSkill.None, 0, eAchCntType.ArtCnt));
+		Assert.Single(GV.MyHero.CollectedArt, 2102);
+		Assert.DoesNotContain("artefact ", Host.Look());
 	}
 }

@@ -56,6 +56,13 @@ public class MissionsTests {
 		Engine.Run(0.3f);
 	}
 
+	//Герой у обелиска научной комнаты мира 2
+	static void ScienceObelisk() {
+		DungeonTests.Profile(2);
+		DungeonTests.WalkInto(DungeonTests.Rooms().First(r => r.cRoomType == eRoomType.science_room));
+		Near("Obeliskscience_room(Clone)");
+	}
+
 	static Mission_c Quest() {
 		TestGame.Run("click QuestGiver", "press ButtonSpace");
 		return GV.cMissionsCtl.aMission.Last();
@@ -114,9 +121,8 @@ public class MissionsTests {
 
 	[Fact]
 	public void QuizRightAnswerGivesPrize() {
-		Hub();
-		GV.cMissionsCtl.StartMission(2001, true, false, eMisType.Quiz);
-		Assert.Contains("text QuizDialogAnswer1Text: Six", Host.Look());
+		ScienceObelisk();
+		Assert.Contains("text QuizDialogAnswer1Text: Six", TestGame.Run("press ButtonUse", "look"));
 		string s = TestGame.Run("press ButtonX", "look");
 		Assert.Contains("text QuizDialogAnswerResultText: Right! Take your reward.", s);
 		Assert.Contains("image QuizDialogAnswerRight0: right", s);
@@ -204,9 +210,8 @@ public class MissionsTests {
 
 	[Fact]
 	public void QuizWrongAnswerShowsFailureAndGivesNoPrize() {
-		Hub();
-		GV.cMissionsCtl.StartMission(2001, true, false, eMisType.Quiz);
-		Assert.Contains("text QuizDialogAnswerResultText: Wrong! The sphinx stays silent.", TestGame.Run("click QuizDialogAnswer1", "look"));
+		ScienceObelisk();
+		Assert.Contains("text QuizDialogAnswerResultText: Wrong! The sphinx stays silent.", TestGame.Run("press ButtonUse", "click QuizDialogAnswer1", "look"));
 		TestGame.Run("press ButtonSpace");
 		Kill(1001, 1);
 		Assert.DoesNotContain("artefact 2101", Host.Look());

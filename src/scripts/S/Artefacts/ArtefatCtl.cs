@@ -143,6 +143,7 @@ public class ArtefatCtl : MonoBehaviour {
 			if (ArtStr.ArtHP_up != 0) {
 				cnt = ArtStr.ArtHP_up/50;
 			}
+			GV.cLogCtl.AddLog(eLogObjType.Thing, "sp"+ArtStr.ArtSprite, cnt, Gid.gID, 0, string.Empty);
 
 		}
 		if (ArtStr.ArtAdd_coin != 0) {

@@ -19,11 +19,14 @@ public class ObeliskCTL : MonoBehaviour
 	}
 
 
-	//использование: один раз, награда перед обелиском
+	//использование: один раз, награда перед обелиском; в научной комнате - случайная викторина
 	public void DoUse()
 	{
 		if(isUsed) return;
 		isUsed = true;
-		GV.cArtefactMngr.GetRandomThing(cParent.InverseTransformPoint(transform.position) + Vector3.down, cParent);
+		if(GV.cDungeon.CurrentRoom.cRoomType == eRoomType.science_room)
+			GV.cMissionsCtl.StartMission(MissionLoader.GI.QuizStaff[Random.Range(0, MissionLoader.GI.QuizStaff.Count)], true, false, eMisType.Quiz);
+		else
+			GV.cArtefactMngr.GetRandomThing(cParent.InverseTransformPoint(transform.position) + Vector3.down, cParent);
 	}
 }
