@@ -138,8 +138,8 @@ public static partial class Scenes {
 			w.WeaponType = (eWeapon)i;
 			w.BulletReloadCooldown = 0.5f;
 			w.BulletSpawnPoints = new Transform[] { Obj("BulletSp", goWeapon).transform };
-			//HeroCtl наводит на прицел up держателя, пуля летит по right точки
-			w.BulletSpawnPoints[0].localPosition = new Vector3(0f, 0.4f, 0f);
+			//HeroCtl наводит на прицел up держателя, пуля летит по right точки (пойманное пинком держится там же, не задевая героя)
+			w.BulletSpawnPoints[0].localPosition = new Vector3(0f, i == (int)eWeapon.Kick ? 1f : 0.4f, 0f);
 			w.BulletSpawnPoints[0].localRotation = Quaternion.Euler(0f, 0f, 90f);
 			w.PreBullet = HeroBullet((eWeapon)i);
 			goWeapon.SetActive(false);

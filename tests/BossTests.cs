@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -50,6 +51,12 @@ public class BossTests {
 		Assert.Equal(eBossState.FullLife, b.cBossState);
 		Assert.Contains("text MiniBossName: Edusoft", Host.Look());
 		Assert.Contains(" closed", Host.Look());
+		//Первые удары - выстрелы героя (кулак) осями в сторону босса
+		Vector2 v = ((Vector2)(h.transform.position - GV.MyHero.transform.position)).normalized;
+		TestGame.Run(FormattableString.Invariant($"axis ShootH {v.x}"), FormattableString.Invariant($"axis ShootV {v.y}"), "wait 1", "axis ShootH 0", "axis ShootV 0", "wait 0.5");
+		Assert.InRange(h.currHP, 1f, h.maxHP - 100f);
+		Assert.Equal(h.currHP, b.currHP);
+		Assert.Contains("image BossHp: bar_boss fill 0.9", Host.Look());
 		h.bShielded = false;
 		h.ChangeHP((int)(h.currHP * 0.55f));
 		Engine.Run(0.25f);

@@ -88,6 +88,7 @@ public class ItemsTests {
 		TestGame.Run("wait 1");
 		Assert.Equal(new[] { 1, 1, 2 }, new[] { h.HeroProps.Coints, h.HeroProps.Key, h.HeroProps.MP });
 		Assert.Equal(150f, h.cHPCtl.currHP);
+		Assert.Contains(GV.cLogCtl.aLog_c, l => l.LogObjType == eLogObjType.Thing && l.LogObjID == 1 && l.SpriteNameObj == "spCoin" && l.CntObj == 1);
 		string look = Host.Look();
 		foreach (string s in new[] { "text Coins: x1", "text Keys: x1", "text Flasks: 2", "image HpFull2: hp_full", "mana 2, coins 1, keys 1" }) Assert.Contains(s, look);
 		Assert.DoesNotContain("artefact ", look);
@@ -219,6 +220,28 @@ public class ItemsTests {
 		Assert.Null(GV.MyHero.AttachedTr);
 		Assert.Same(r.cGameRoom.RoomObjs, b.transform.parent);
 		Assert.False(b.GetComponent<BoxCollider>().isTrigger);
+	}
+
+	//Пинок цепляет бочку, в которую уперся герой; выстрел ее бросает
+	[Fact]
+	public void KickCatchesBarrelAndShootingThrowsIt() {
+		DungeonTests.Profile(2);
+		Room r = DungeonTests.Rooms().First(x => x.parent == GV.cDungeon.firstRoom && Left(x) != null);
+		DungeonTests.WalkInto(r);
+		Drop(4001);
+		KickCtl k = Left(r);
+		TestGame.Run("wait 1");
+		GV.MyHero.transform.position = k.transform.position + Vector3.right * 1.2f;
+		TestGame.Run("axis MoveH -1", "wait 0.3", "axis MoveH 0");
+		Assert.Same(k, GV.MyHeroWeapon.Attached);
+		float x = k.transform.position.x;
+		TestGame.Run("axis ShootH 1", "wait 0.1", "axis ShootH 0", "wait 0.5");
+		Assert.Null(GV.MyHeroWeapon.Attached);
+		Assert.True(k.transform.position.x > x + 3f);
+	}
+
+	static KickCtl Left(Room r) {
+		return In<KickCtl>(r).FirstOrDefault(k => k.transform.position.x < r.go.transform.position.x);
 	}
 
 	//Непроданный товар не берут, наступив; второе нажатие, пока превью открыто, не продает его второй раз

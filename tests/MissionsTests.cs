@@ -156,10 +156,16 @@ public class MissionsTests {
 		Near("TheOwl");
 		Assert.Contains("image Tutorial: tutorial", TestGame.Run("press ButtonSpace", "look"));
 		Assert.DoesNotContain("image Tutorial", TestGame.Run("press ButtonSpace", "look"));
+		GV.MyHero.EquipArt[1] = 2301;
+		GV.cGuiCtl.RefreshSkillBtns();
+		Assert.Equal(2301, GV.cGuiCtl.SkillsBtns[0].gID);
 		Near("TheRobot");
 		Assert.Contains("image Robot: robot", TestGame.Run("press ButtonSpace", "look"));
 		Assert.StartsWith("HeroRobot", GV.MyHero.name);
 		Assert.Equal(1, GV.vSave.currSuitIdx);
+		//Кнопки скиллов - по снаряжению нового героя (Init дошел до конца)
+		Assert.Equal(new[] { 0, 0 }, GV.cGuiCtl.SkillsBtns.Select(c => c.gID));
+		Assert.Contains("image SkillBtn1Image: empty", Host.Look());
 		TestGame.Run("wait 5.1");
 		Assert.Equal(tStatus.run, GV.GameStatus);
 	}
