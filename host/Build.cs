@@ -135,4 +135,17 @@ public static partial class Scenes {
 		if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(UnityEngine.Object).IsAssignableFrom(t)) return true;
 		return t.IsSerializable && !t.IsArray && !t.IsGenericType && !t.IsAbstract && !t.IsInterface && !typeof(Delegate).IsAssignableFrom(t);
 	}
+
+	//HP_ctl с телом-спрайтом, которое мигает красным от урона
+	static HP_ctl Hp(GameObject go, string name) {
+		HP_ctl hp = go.AddComponent<HP_ctl>();
+		SpriteRenderer body = Add<SpriteRenderer>("Body", go);
+		body.sprite = Spr(name.ToLower());
+		hp.SpriteRenderers = new SpriteRenderer[] { body };
+		hp.HpAnimExplode = new GameObject[0];
+		hp.HpAnimParts = new GameObject[0];
+		hp.cAudioClips = new AudioClip[0];
+		hp.ColorDamage = Color.red;
+		return hp;
+	}
 }

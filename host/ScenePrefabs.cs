@@ -237,14 +237,7 @@ public static partial class Scenes {
 			Body(go);
 			Box(go, 0.6f, 0.6f);
 			Sound(go, "monster");
-			HP_ctl hp = go.AddComponent<HP_ctl>();
-			SpriteRenderer body = Add<SpriteRenderer>("Body", go);
-			body.sprite = Spr(name.ToLower());
-			hp.SpriteRenderers = new SpriteRenderer[] { body };
-			hp.HpAnimExplode = new GameObject[0];
-			hp.HpAnimParts = new GameObject[0];
-			hp.cAudioClips = new AudioClip[0];
-			hp.ColorDamage = Color.red;
+			HP_ctl hp = Hp(go, name);
 			hp.AnimDeathDelay = 0.2f;
 			hp.damagebreaktimertotal = 0.2f; //неуязвим, пока мигает от удара
 			hp.ShieldSP = Obj("ShieldSP", go).transform;
@@ -255,7 +248,7 @@ public static partial class Scenes {
 			goKick.layer = LayerMask.NameToLayer("Damage");
 			Box(goKick, 0.8f, 0.8f, true);
 			MonsterCtl m = go.AddComponent<MonsterCtl>();
-			m.BodyTr = body.transform;
+			m.BodyTr = hp.SpriteRenderers[0].transform;
 			GameObject goW = Obj("WeaponHolder", go);
 			m.WeaponTr = goW.transform;
 			m.BulletSpawnPoints = bShooter ? new Transform[] { Obj("BulletSp", goW).transform } : new Transform[0];

@@ -104,14 +104,7 @@ public static partial class Scenes {
 		a.aStart = Clip("hero_hit");
 		a.aDeath = Clip("hero_death");
 		a.aAnother = Clips("step_", 12);
-		HP_ctl hp = go.AddComponent<HP_ctl>();
-		SpriteRenderer body = Add<SpriteRenderer>("Body", go);
-		body.sprite = Spr(name.ToLower());
-		hp.SpriteRenderers = new SpriteRenderer[] { body };
-		hp.HpAnimExplode = new GameObject[0];
-		hp.HpAnimParts = new GameObject[0];
-		hp.cAudioClips = new AudioClip[0];
-		hp.ColorDamage = Color.red;
+		HP_ctl hp = Hp(go, name);
 		CurseCtl c = go.GetComponent<CurseCtl>();
 		Fill(c, "aCurseSp[10]");
 

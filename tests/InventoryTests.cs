@@ -3,16 +3,10 @@ using UnityEngine;
 using Xunit;
 
 public class InventoryTests {
-	//Профиль мира 2, герой в первой комнате (скидка маны Фарадея - статика GV)
+	//Профиль мира 2, герой в первой комнате
 	static void World2() {
-		TestGame.Fresh();
-		GV.iUseFarad = 0;
-		Host.Start(GV.cStartScene);
-		TestGame.Run("click ButtonRun", "wait 2");
-		GV.vSave.CurrWorld = 2;
-		GV.Save();
-		Host.Start(GV.cRunScene);
-		Engine.Run(1f);
+		DungeonTests.Profile(2);
+		Engine.Run(0.7f);
 	}
 
 	//Артефакт появляется под героем, герой его берет (свободный слот надевает сам)
