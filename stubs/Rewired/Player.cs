@@ -10,7 +10,6 @@ namespace Rewired {
 		internal Player() { }
 
 		public bool GetButtonDown(string actionName) { return down.Contains(actionName); }
-		public bool GetButton(string actionName) { return down.Contains(actionName); }
 		public float GetAxis(string actionName) {
 			float v;
 			return axes.TryGetValue(actionName, out v) ? v : 0f;

@@ -4,7 +4,6 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static int targetFrameRate = -1;
-		public static bool isPlaying { get { return true; } }
 
 		// Engine.Frame sends OnApplicationQuit at the end of the frame; the host then stops.
 		public static void Quit() { Engine.QuitRequested = true; }
@@ -12,7 +11,7 @@ namespace UnityEngine
 
 	public struct Resolution
 	{
-		public int width, height, refreshRate;
+		public int width, height;
 	}
 
 	public static class SleepTimeout
@@ -27,7 +26,7 @@ namespace UnityEngine
 		public static int height { get; private set; } = 1080;
 		public static bool fullScreen = true;
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
-		public static Resolution currentResolution { get { Resolution r; r.width = 1920; r.height = 1080; r.refreshRate = 60; return r; } }
+		public static Resolution currentResolution { get { Resolution r; r.width = 1920; r.height = 1080; return r; } }
 
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: Component (a part of a GameObject, with its shortcuts) and Behaviour (a component that can be enabled).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -14,10 +13,8 @@ namespace UnityEngine
 		public bool CompareTag(string tag) { return go.CompareTag(tag); }
 
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
 		public void GetComponentsInChildren<T>(List<T> results) { go.GetComponentsInChildren<T>(results); }

@@ -197,7 +197,7 @@ namespace UnityEngine
 			try
 			{
 				object r = h.m.Invoke(mb, h.arg ? new object[] { arg } : null);
-				if (r is IEnumerator) StartRoutine(mb, (IEnumerator)r, null);
+				if (r is IEnumerator) StartRoutine(mb, (IEnumerator)r);
 			}
 			catch (TargetInvocationException e)
 			{
@@ -317,7 +317,7 @@ namespace UnityEngine
 		}
 
 		// ---- coroutines ----
-		internal static Coroutine StartRoutine(MonoBehaviour mb, IEnumerator routine, string method)
+		internal static Coroutine StartRoutine(MonoBehaviour mb, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (!mb.go.activeInHierarchy)
@@ -327,8 +327,6 @@ namespace UnityEngine
 			}
 			Coroutine c = new Coroutine();
 			c.owner = mb;
-			c.root = routine;
-			c.method = method;
 			c.stack.Push(routine);
 			routines.Add(c);
 			Step(c);
@@ -377,7 +375,6 @@ namespace UnityEngine
 				c.waitFrame = Time.frameCount;
 				c.waitTick = tick;
 				if (y is WaitForSeconds) c.until = Time.timeD + ((WaitForSeconds)y).seconds;
-				if (y is WaitForSecondsRealtime) c.until = Time.unscaledD + ((WaitForSecondsRealtime)y).seconds;
 				return;
 			}
 		}
@@ -406,7 +403,6 @@ namespace UnityEngine
 			if (w is WaitForEndOfFrame) return phase == Phase.End && c.waitTick < now;
 			if (phase != Phase.Update || c.waitFrame >= Time.frameCount) return false;
 			if (w is WaitForSeconds) return Time.timeD >= c.until - 1e-5;
-			if (w is WaitForSecondsRealtime) return Time.unscaledD >= c.until - 1e-5;
 			if (w is Coroutine) return ((Coroutine)w).done;
 			return true;
 		}

@@ -13,8 +13,6 @@ namespace UnityEngine.Events
 		List<UnityAction> cCalls = new List<UnityAction>();
 
 		public void AddListener(UnityAction call) { cCalls.Add(call); }
-		public void RemoveListener(UnityAction call) { cCalls.Remove(call); }
-		public void RemoveAllListeners() { cCalls.Clear(); }
 
 		public void Invoke()
 		{
@@ -28,8 +26,6 @@ namespace UnityEngine.Events
 		List<UnityAction<T0>> cCalls = new List<UnityAction<T0>>();
 
 		public void AddListener(UnityAction<T0> call) { cCalls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { cCalls.Remove(call); }
-		public void RemoveAllListeners() { cCalls.Clear(); }
 
 		public void Invoke(T0 arg0)
 		{

@@ -75,12 +75,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public Component GetComponent(Type type)
-		{
-			foreach (Component c in comps) if (type.IsInstanceOfType(c)) return c;
-			return null;
-		}
-
 		public T[] GetComponents<T>()
 		{
 			List<T> res = new List<T>();
@@ -143,21 +137,6 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in Engine.Objects()) if (go.activeInHierarchy && go.name == name) return go;
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> res = new List<GameObject>();
-			foreach (GameObject go in Engine.Objects()) if (go.activeInHierarchy && go.tagName == tag) res.Add(go);
-			return res.ToArray();
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Input (keys, mouse and axes that the host sets, one-frame presses cleared at the end of each frame) and KeyCode.
+// Stand-in for the Unity engine: Input (keys and axes that the host sets, one-frame presses cleared at the end of each frame; no mouse) and KeyCode.
 using System;
 using System.Collections.Generic;
 
@@ -20,31 +20,22 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		static HashSet<KeyCode> down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+		static HashSet<KeyCode> down = new HashSet<KeyCode>();
 		static HashSet<string> downNames = new HashSet<string>();
-		static bool[] mouseDown = new bool[3], mouseHeld = new bool[3], mouseUp = new bool[3];
 		static Dictionary<string, float> axes = new Dictionary<string, float>();
-
-		public static string inputString { get; private set; } = "";
-		public static Vector3 mousePosition { get; private set; }
 
 		public static bool GetKey(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 		public static bool GetKey(string name) { return downNames.Contains(name); }
 		public static bool GetKeyDown(string name) { return downNames.Contains(name); }
-		public static bool GetMouseButton(int button) { return mouseDown[button] || mouseHeld[button]; }
-		public static bool GetMouseButtonDown(int button) { return mouseDown[button]; }
-		public static bool GetMouseButtonUp(int button) { return mouseUp[button]; }
-		public static bool anyKeyDown { get { return downNames.Count > 0 || mouseDown[0] || mouseDown[1] || mouseDown[2]; } }
+		public static bool GetMouseButton(int button) { return false; }
+		public static bool anyKeyDown { get { return downNames.Count > 0; } }
 
 		public static float GetAxis(string axisName)
 		{
 			float v;
 			return axes.TryGetValue(axisName, out v) ? v : 0f;
 		}
-
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 
 		// ---- host side (not Unity API) ----
 		// The key is down during the next frame only.
@@ -54,10 +45,9 @@ namespace UnityEngine
 			downNames.Add(KeyName(k));
 		}
 
-		// The text is Input.inputString during the next frame, and the keys of its characters are down.
+		// The keys of the text's characters are down during the next frame.
 		public static void TypeText(string s)
 		{
-			inputString += s;
 			foreach (char ch in s)
 			{
 				char c = ch == '\n' ? '\r' : char.ToLowerInvariant(ch);
@@ -66,9 +56,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void SetMousePosition(Vector3 position) { mousePosition = position; }
-		public static void PressMouse(int button) { mouseDown[button] = true; }
-		public static void SetMouseHeld(int button, bool held) { mouseHeld[button] = held; }
 		public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
 
 		// Unity's names of the keys, as Input.GetKey(string) takes them.
@@ -95,24 +82,14 @@ namespace UnityEngine
 
 		internal static void EndFrame()
 		{
-			HashSet<KeyCode> t = up;
-			up = down;
-			down = t;
 			down.Clear();
 			downNames.Clear();
-			inputString = "";
-			mouseUp = mouseDown;
-			mouseDown = new bool[3];
 		}
 
 		internal static void Reset()
 		{
 			EndFrame();
-			up.Clear();
-			mouseUp = new bool[3];
-			mouseHeld = new bool[3];
 			axes.Clear();
-			mousePosition = Vector3.zero;
 		}
 	}
 }

@@ -9,7 +9,7 @@ namespace UnityEngine
 	{
 		internal bool awoken, started, live;
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartRoutine(this, routine, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartRoutine(this, routine); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 
 		public Coroutine StartCoroutine(string methodName, object value)
@@ -20,13 +20,8 @@ namespace UnityEngine
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			return Engine.StartRoutine(this, (IEnumerator)m.Invoke(this, value == null ? null : new object[] { value }), methodName);
+			return Engine.StartRoutine(this, (IEnumerator)m.Invoke(this, value == null ? null : new object[] { value }));
 		}
-
-		public void StopCoroutine(IEnumerator routine) { Engine.StopRoutines(this, c => c.root == routine); }
-		public void StopCoroutine(Coroutine routine) { Engine.StopRoutines(this, c => c == routine); }
-		public void StopCoroutine(string methodName) { Engine.StopRoutines(this, c => c.method == methodName); }
-		public void StopAllCoroutines() { Engine.StopRoutines(this, c => true); }
 	}
 
 	public class YieldInstruction
@@ -36,8 +31,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal IEnumerator root;
-		internal string method;
 		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object wait;
 		internal int waitFrame;
@@ -50,12 +43,6 @@ namespace UnityEngine
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
-	}
-
-	public class WaitForSecondsRealtime : YieldInstruction
-	{
-		internal float seconds;
-		public WaitForSecondsRealtime(float time) { seconds = time; }
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction

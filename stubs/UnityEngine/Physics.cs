@@ -4,29 +4,17 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public Vector3 angularVelocity;
 		public float mass = 1f;
-		public float drag;
-		public bool useGravity = true;
 		public bool isKinematic;
 		internal Vector3 pending;
 
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public void MovePosition(Vector3 position) { transform.position = position; }
 
 		// Forces wait for the next physics step, as in Unity.
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-		{
-			if (mode == ForceMode.Force) pending += force * (Time.fixedDeltaTime / mass);
-			else if (mode == ForceMode.Acceleration) pending += force * Time.fixedDeltaTime;
-			else if (mode == ForceMode.Impulse) pending += force / mass;
-			else pending += force;
-		}
+		public void AddForce(Vector3 force) { pending += force * (Time.fixedDeltaTime / mass); }
 	}
 
 	public class Collider : Component
@@ -49,14 +37,13 @@ namespace UnityEngine
 			}
 		}
 
-		internal virtual Vector3 Center() { return Vector3.zero; }
 		internal virtual Vector3 HalfSize() { return Vector3.zero; }
 
 		// The world box in XY from the transform's position and lossy scale (rotation ignored).
 		internal Box Bounds()
 		{
 			Vector3 s = transform.lossyScale;
-			Vector3 c = transform.position + Vector3.Scale(s, Center());
+			Vector3 c = transform.position;
 			Vector3 h = Vector3.Scale(new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)), HalfSize());
 			return new Box(c.x - h.x, c.y - h.y, c.x + h.x, c.y + h.y);
 		}
@@ -64,29 +51,23 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center;
 		public Vector3 size = Vector3.one;
 
-		internal override Vector3 Center() { return center; }
 		internal override Vector3 HalfSize() { return size / 2f; }
 	}
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center;
 		public float radius = 0.5f;
 
-		internal override Vector3 Center() { return center; }
 		internal override Vector3 HalfSize() { return new Vector3(radius, radius, radius); }
 	}
 
 	public class CapsuleCollider : Collider
 	{
-		public Vector3 center;
 		public float radius = 0.5f;
 		public float height = 2f;
 
-		internal override Vector3 Center() { return center; }
 		internal override Vector3 HalfSize() { return new Vector3(radius, Math.Max(height / 2f, radius), radius); }
 	}
 
@@ -97,7 +78,6 @@ namespace UnityEngine
 		public Collider collider { get; }
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
 	internal struct Box
@@ -129,21 +109,7 @@ namespace UnityEngine
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
 			"Hero", "Walls", "DoorUp", "DoorRight", "DoorDown", "DoorLeft", "Portal", "Things", "Chest", "Obstacle", "ObstacleHole", "Damage", "Bullet" };
 
-		int mask;
-
-		public int value { get { return mask; } set { mask = value; } }
-		public static implicit operator int(LayerMask mask) { return mask.mask; }
-		public static implicit operator LayerMask(int intVal) { LayerMask m; m.mask = intVal; return m; }
-
 		public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length && names[layer] != null ? names[layer] : ""; }
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int m = 0;
-			foreach (string n in layerNames) if (NameToLayer(n) >= 0) m |= 1 << NameToLayer(n);
-			return m;
-		}
 	}
 
 	public static class Physics
@@ -214,9 +180,7 @@ namespace UnityEngine
 				r.pending = Vector3.zero;
 				if (r.isKinematic) continue;
 				r.velocity += dv;
-				if (r.drag > 0f) r.velocity *= Math.Max(0f, 1f - r.drag * dt);
 				if (r.velocity != Vector3.zero) Move(r, dt, live, owner);
-				if (r.angularVelocity != Vector3.zero) r.transform.rotation = Quaternion.Euler(r.angularVelocity * (57.29578f * dt)) * r.transform.rotation;
 			}
 			List<Box> boxes = new List<Box>();
 			foreach (Collider c in live) boxes.Add(c.Bounds());

@@ -20,26 +20,18 @@ namespace UnityEngine
 	{
 		Vector3[] positions = new Vector3[0];
 
-		public int positionCount
-		{
-			get { return positions.Length; }
-			set { Array.Resize(ref positions, value); }
-		}
-
-		public void SetVertexCount(int count) { positionCount = count; }
+		public void SetVertexCount(int count) { Array.Resize(ref positions, count); }
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-		public Vector3 GetPosition(int index) { return positions[index]; }
 	}
 
 	public enum ParticleSystemSimulationSpace { Local = 0, World = 1, Custom = 2 }
 
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying;
 		public ParticleSystemSimulationSpace simulationSpace;
 
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
 	}
 
 	public class Animator : Behaviour

@@ -20,7 +20,6 @@ namespace UnityEngine
 			data = bytes;
 		}
 
-		public byte[] bytes { get { return data; } }
 		public string text { get { return new StreamReader(new MemoryStream(data), Encoding.UTF8).ReadToEnd(); } }
 		public override string ToString() { return text; }
 	}

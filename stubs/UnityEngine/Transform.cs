@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine: Transform, the position, rotation and scale of an object in its parent's space, and the hierarchy of children.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform parentTr;
 		internal List<Transform> children = new List<Transform>();
@@ -26,8 +25,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 lossyScale { get { return (object)parentTr == null ? localScale : Vector3.Scale(parentTr.lossyScale, localScale); } }
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
@@ -52,10 +49,8 @@ namespace UnityEngine
 		public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
 		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }
 		public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
-		public void Translate(Vector3 translation) { position += rotation * translation; }
 
 		public Transform parent { get { return parentTr; } set { SetParent(value, true); } }
-		public void SetParent(Transform p) { SetParent(p, true); }
 
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
@@ -78,10 +73,7 @@ namespace UnityEngine
 		}
 
 		public Transform root { get { Transform t = this; while ((object)t.parentTr != null) t = t.parentTr; return t; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 		public int GetSiblingIndex() { return (object)parentTr == null ? 0 : parentTr.children.IndexOf(this); }
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public Transform Find(string n)
 		{

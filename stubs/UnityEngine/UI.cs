@@ -41,7 +41,6 @@ namespace UnityEngine
 		Color cColor = Color.white;
 
 		public void SetColor(Color color) { cColor = color; }
-		public Color GetColor() { return cColor; }
 	}
 
 	public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
