@@ -7,9 +7,6 @@ public static partial class Scenes {
 	public static void SceneRun() {
 		MainCamera();
 		PersistentControllers();
-		//Картинки артефактов по умолчанию (ArtefactLoader грузит папку Sprites)
-		Resources.Register("Sprites/spDefArt", Spr("spDefArt"));
-		Resources.Register("Sprites/spDefWeapon", Spr("spDefWeapon"));
 		GameObject goCtl = SaveControllers();
 		RunPrefabCtl();
 		goCtl.AddComponent<ArtefactMngr>().PreArt = ArtPrefab();

@@ -36,6 +36,9 @@ public static partial class Scenes {
 	static GameObject SaveControllers() {
 		//Значки миссий (MissionLoader грузит папку MissionSigns в GV.Load)
 		for (int i = 1; i <= 5; i++) Resources.Register("MissionSigns/spMissionsign_" + i.ToString("D2"), Spr("spMissionsign_" + i.ToString("D2")));
+		//Картинки артефактов по умолчанию (ArtefactLoader грузит папку Sprites в GV.Load)
+		Resources.Register("Sprites/spDefArt", Spr("spDefArt"));
+		Resources.Register("Sprites/spDefWeapon", Spr("spDefWeapon"));
 		return Obj("Controllers", (Transform)null, typeof(MissionsCtl), typeof(MentorCtl));
 	}
 }

@@ -36,6 +36,9 @@ public class ProgressTests {
 	//Статика GV и загрузчиков таблиц с нуля, как в новом процессе
 	static void Statics() {
 		typeof(GV).TypeInitializer.Invoke(null, null);
+		//Invoke не пересоздает сохранения: в новом процессе они пустые до чтения
+		GV.vSave = new Save_c();
+		GV.vSaveGlobal = new Save_global_c();
 		foreach (Type t in typeof(GV).Assembly.GetTypes()) {
 			FieldInfo fi = t.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic);
 			if (fi != null && fi.FieldType == t) fi.SetValue(null, null);
@@ -121,6 +124,23 @@ public class ProgressTests {
 		Assert.Contains(GV.cMissionsCtl.aMission, m => m.mID == 11);
 		Assert.DoesNotContain("Achievement unlocked", look);
 		Assert.Equal(new[] { 1, 2 }, AchiveLoader.GI.TakenAchives.Where(i => i != 0).OrderBy(i => i));
+	}
+
+	//Титульный экран: забег кнопкой, мир 2; после перезапуска язык и кнопка забега продолжают мир 2, профили на месте
+	[Fact]
+	public void TitleScreenRunResumesAfterRestart() {
+		Fresh();
+		GV.vSaveGlobal.Names[0] = "BOB";
+		GV.SaveGlobal();
+		Host.Start(GV.cStartScene);
+		TestGame.Run("click ButtonEN", "click ButtonRun", "wait 1.5");
+		for (int i = 0; i < 8 && GV.GameStatus != tStatus.run; i++) TestGame.Run("click ButtonSayDialogNext", "wait 0.4");
+		ToWorld2();
+		Restart();
+		Host.Start(GV.cStartScene);
+		TestGame.Run("click ButtonRU", "click ButtonRun", "wait 1.5");
+		Assert.Contains("dungeon: 25 rooms, world 2 level 1", Host.Look());
+		Assert.Equal("BOB", GV.vSaveGlobal.Names[0]);
 	}
 
 	//Два профиля: у каждого свое сохранение (ключи по имени)

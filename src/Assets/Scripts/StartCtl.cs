@@ -30,6 +30,7 @@ public class StartCtl : MonoBehaviour
     void Start()
     {
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
+        GV.Load(); //Сохранение читается до выбора языка и старта забега
 
     }
 
