@@ -50,13 +50,13 @@ public class InventoryTests {
 	[Fact]
 	public void DraggedItemIsEquippedOnlyOnCellThatAcceptsIt() {
 		World2();
-		Take(2301, 3301, 6303);
+		Take(2301, 3301, 2302);
 		TestGame.Run("press ButtonY");
 		Assert.EndsWith("marked while dragging: SlotSkillActive1, SlotSkillActive2", TestGame.Run("drag Item0 SlotMove"));
-		Assert.DoesNotContain(6303, GV.MyHero.EquipArt);
+		Assert.DoesNotContain(2302, GV.MyHero.EquipArt);
 		Assert.Equal("Cell0", Engine.Objects().First(g => g.name == "Item0").transform.parent.name);
 		TestGame.Run("drag Item0 SlotSkillActive2");
-		Assert.Equal(new[] { 2301, 6303 }, GV.MyHero.EquipArt.Skip(1).Take(2));
+		Assert.Equal(new[] { 2301, 2302 }, GV.MyHero.EquipArt.Skip(1).Take(2));
 		Assert.Contains("text SkillBtn2Text: 1", Host.Look());
 	}
 
@@ -99,12 +99,26 @@ public class InventoryTests {
 		Assert.Equal(1, GV.MyHero.HeroProps.MP);
 	}
 
+	//Каждый скилл выпадает в мирах 1-6 (мир 6 дает только диплом): мины, Тесла, шокер и гипноз - в мирах 2-5
+	[Fact]
+	public void EverySkillDropsInSomeWorld() {
+		TestGame.Fresh();
+		ArtefactLoader.LoadArtefactStaff();
+		var drawn = new System.Collections.Generic.List<int>();
+		for (int w = 1; w <= 6; w++) {
+			GV.vSave.CurrWorld = GV.vSave.InWorld = w;
+			for (int i = 0; i < ArtefactLoader.GI.RandomArtsStaff[w - 1].Count; i++) drawn.Add(ArtefactLoader.GI.GetNextFromArtRandom());
+		}
+		foreach (eSkill sk in new[] { eSkill.Mines, eSkill.TeslaTower, eSkill.Taser, eSkill.PassTesla, eSkill.PassNLP })
+			Assert.Contains(drawn, id => ArtefactLoader.GI.ArtefactStaff[id].ArtSkill == sk);
+	}
+
 	//Бомба и мина взрываются на монстре, башня Теслы и шокер бьют током рядом
 	[Theory]
 	[InlineData(3301)]
-	[InlineData(6301)]
-	[InlineData(6302)]
-	[InlineData(6303)]
+	[InlineData(3302)]
+	[InlineData(4301)]
+	[InlineData(2302)]
 	public void AttackSkillsHurtMonstersNearHero(int id) {
 		World2();
 		Take(id);
@@ -143,7 +157,7 @@ public class InventoryTests {
 	[Fact]
 	public void PassiveSkillShocksMonstersNearHero() {
 		World2();
-		Take(6401);
+		Take(4401);
 		HP_ctl m = Monster(Near(2f));
 		TestGame.Run("wait 1.2");
 		Assert.Equal(m.maxHP - 20f, m.currHP);
@@ -155,7 +169,7 @@ public class InventoryTests {
 	[Fact]
 	public void PassiveCurseStunsMonstersNearHero() {
 		World2();
-		Take(6402);
+		Take(5401);
 		HP_ctl m = Monster(Near(2f));
 		TestGame.Run("wait 1.2");
 		Assert.True(m.GetComponent<CurseCtl>().aCurse[(int)tCurse.stun].MoveWeakness > 0);
