@@ -208,6 +208,7 @@ public static partial class Scenes {
 					k.PreAOE = P("AOE" + s, () => {
 						GameObject goA = Effect("AOE" + s, typeof(DamagerCtl), typeof(ParticleCtl));
 						Box(goA, 2f, 2f, true);
+						Body(goA, true); //свое тело: касания - эффекта (ParticleCtl), не героя
 						//Башня Теслы сама бьет монстров рядом
 						if (s == eSkill.TeslaTower) {
 							Sound(goA, "tesla");

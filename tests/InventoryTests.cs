@@ -87,6 +87,24 @@ public class InventoryTests {
 		Assert.Contains("mana 1", Host.Look());
 	}
 
+	//Лечение у двери, в которую вошел, рядом с монстром: эффект не ведет героя в дверь, удары по эффекту не достаются герою
+	[Fact]
+	public void HealEffectNeitherPassesDoorsNorTakesHits() {
+		World2();
+		Take(2301);
+		Room r = DungeonTests.Rooms().First(x => x.parent == GV.cDungeon.CurrentRoom);
+		DungeonTests.WalkInto(r);
+		GV.MyHero.cHPCtl.ChangeHP(50);
+		TestGame.Run("wait 3.1");
+		GameRoom g = r.cGameRoom;
+		int dx = r.parent.x - r.x, dy = r.parent.y - r.y;
+		GV.MyHero.transform.position = (dx > 0 ? g.doorRightSpawn : dx < 0 ? g.doorLeftSpawn : dy > 0 ? g.doorUpSpawn : g.doorDownSpawn).position + new Vector3(0f, 0f, -.5f);
+		Monster(GV.MyHero.transform.position + (r.go.transform.position - GV.MyHero.transform.position).normalized * 1.3f);
+		TestGame.Run("press ButtonSkill1", "wait 0.3");
+		Assert.Same(r, GV.cDungeon.CurrentRoom);
+		Assert.Equal(150f, GV.MyHero.cHPCtl.currHP);
+	}
+
 	//Мало маны: ни лечения, ни траты
 	[Fact]
 	public void SkillWithTooLittleManaDoesNothing() {
