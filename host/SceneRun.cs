@@ -38,7 +38,7 @@ public static partial class Scenes {
 		r.SprRoom = Add<SpriteRenderer>("SprRoom", goRoom);
 		r.SprMinimap = Add<SpriteRenderer>("SprMinimap", goRoom);
 		r.SprFog = Add<SpriteRenderer>("SprFog", goRoom);
-		r.doorPortal = Portal("doorPortal", goRoom, new Vector3(0.5f, 1.5f, 0f));
+		r.doorPortal = Portal("doorPortal", goRoom, new Vector3(0.5f, 1f, 0f)); //не задевает героя у входа верхней двери (doorUpSpawn)
 		//Портал, из которого пришли: только картинка
 		r.doorPortalIn = Obj("doorPortalIn", goRoom);
 		r.doorPortalIn.transform.localPosition = new Vector3(0.5f, -1.5f, 0f);

@@ -98,7 +98,12 @@ public class BossTests {
 		DungeonTests.Profile(2, 1, 3);
 		Room r = RoomOf(eRoomType.boss_room);
 		DungeonTests.WalkInto(r);
+		//Герой стоит у входа верхней двери: портал открылся не под ним
+		GV.MyHero.transform.position = r.cGameRoom.doorUpSpawn.position + new Vector3(0f, 0f, -.5f);
 		DungeonTests.ClearRoom(r);
+		Engine.Run(0.5f);
+		Assert.True(r.cGameRoom.doorPortal.activeSelf);
+		Assert.Same(r, GV.cDungeon.CurrentRoom);
 		DungeonTests.EnterPortal(r);
 		Assert.Equal(GV.cRunScene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		Assert.Equal(20, GV.cDungeon.GetCountRooms());
