@@ -89,6 +89,8 @@ public class MissionsTests {
 		Assert.Contains("text SayDialogStory: Ты очнулся в Геофронте. Здесь живут червячки-наставники.", s);
 		Assert.Contains("image SayDialogFon: intro", s);
 		Assert.Equal("intro", AudioSource.LastPlayed);
+		//Реплика со звуком: "Далее" скрыто, пробел ее не листает
+		Assert.Contains("Здесь живут червячки-наставники.", TestGame.Run("press ButtonSpace", "look"));
 		Assert.Contains("Подходи к ним и говори", TestGame.Run("wait 1.2", "look"));
 		Assert.Contains("Возьми оружие", TestGame.Run("click ButtonSayDialogNext", "look"));
 		Assert.Equal(tStatus.pause, GV.GameStatus);

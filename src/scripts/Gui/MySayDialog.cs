@@ -127,7 +127,8 @@ public class MySayDialog : MonoBehaviour {
             }
             return;
         }
-        if (GV.cAllControllers.pInGame.GetButtonDown("ButtonSpace")) {
+        //Как клик по "Далее": только пока оно показано (реплика со звуком идет дальше сама)
+        if (cContinueObj.activeSelf && GV.cAllControllers.pInGame.GetButtonDown("ButtonSpace")) {
             OnBtnClick();
         }
     }
