@@ -94,16 +94,21 @@ public class ItemsTests {
 		Assert.DoesNotContain("artefact ", look);
 	}
 
+	//Бафф кофе: каждая новая комната - на одну меньше, в последней бафф кончается
 	[Fact]
 	public void CoffeeBuffRaisesMoveAndLastsIntoNextRooms() {
-		Room r = World2(x => x.parent != null && x.parent.parent == null);
+		Room r = World2(x => x.parent != null && x.parent.parent == null && x.children.Count > 0);
 		int move = GV.MyHero.HeroParam.Move;
 		Drop(5);
 		TestGame.Run("wait 1");
 		Assert.Equal(move + 2, GV.MyHero.HeroParam.Move);
 		DungeonTests.WalkInto(r);
 		Assert.Equal(move + 2, GV.MyHero.HeroParam.Move);
-		Assert.True(GV.MyHero.HeroBuffs[0].BuffRoom > 0);
+		Assert.Equal(99f, GV.MyHero.HeroBuffs[0].BuffRoom);
+		if (r.currMonsters > 0) DungeonTests.ClearRoom(r);
+		GV.MyHero.HeroBuffs[0].BuffRoom = 1;
+		DungeonTests.WalkInto(r.children[0]);
+		Assert.Equal(move, GV.MyHero.HeroParam.Move);
 	}
 
 	[Fact]

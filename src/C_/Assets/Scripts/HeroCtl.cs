@@ -951,6 +951,7 @@ public class HeroCtl : MonoBehaviour
             GV.cDungeon.CurrentRoom = CurRoom;
             // Новая комната заходит в начало.
             GV.cDungeon.CurrentRoom.GRStatus = tGameRoomStatus.init;
+            CheckBuffs();
             // Двигаем камеру в новую комнату.
             GV.GameStatus = tStatus.CamMove;
         }
