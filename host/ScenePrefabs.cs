@@ -26,7 +26,8 @@ public static partial class Scenes {
 	}
 
 	static AudioCtl Sound(GameObject go, string name) {
-		AudioCtl a = go.GetComponent<AudioCtl>() ?? go.AddComponent<AudioCtl>();
+		AudioCtl a = go.GetComponent<AudioCtl>();
+		if (a == null) a = go.AddComponent<AudioCtl>();
 		a.aStart = Clip(name + "_start");
 		a.aDeath = Clip(name + "_death");
 		a.aAnother = new AudioClip[] { Clip(name + "_another") };

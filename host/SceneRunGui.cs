@@ -10,7 +10,7 @@ public static partial class Scenes {
 		GuiCtl g = goCanvas.AddComponent<GuiCtl>();
 		Obj("PortalScreen", goCanvas);
 		g.EmptyImage = Spr("empty");
-		g.MasterMixer = new AudioMixer { name = "MasterMixer" };
+		g.MasterMixer = Resources.Load<AudioMixer>("MasterMixer");
 
 		//HUD
 		g.GuiBody = Obj("GuiBody", goCanvas);
@@ -262,7 +262,8 @@ public static partial class Scenes {
 		MySayDialog s = go.AddComponent<MySayDialog>();
 		s.cFonImage = Img(name + "Fon", go);
 		s.cFonImage.gameObject.AddComponent<MyShake>();
-		s.cScreenShake = parent.GetComponent<MyShake>() ?? parent.AddComponent<MyShake>();
+		s.cScreenShake = parent.GetComponent<MyShake>();
+		if (s.cScreenShake == null) s.cScreenShake = parent.AddComponent<MyShake>();
 		s.cLevelCharacterImage = Img(name + "Character", go);
 		s.cDialogObj = Obj(name + "Text", go);
 		s.storyText = Label(name + "Story", s.cDialogObj);

@@ -8,6 +8,9 @@ namespace UnityEngine.Audio
 	{
 		Dictionary<string, float> cValues;
 
+		// An asset: made by the editor (Resources.Load here), not by scripts.
+		AudioMixer() { }
+
 		public bool SetFloat(string name, float value)
 		{
 			if (cValues == null) cValues = new Dictionary<string, float>();
