@@ -106,6 +106,25 @@ public class ProgressTests {
 		Assert.Equal(new[] { 1, 2 }, AchiveLoader.GI.TakenAchives.Where(i => i != 0).OrderBy(i => i));
 	}
 
+	//Счетчики: без локации каждая ячейка растет раз; счет одного монстра не трогает общий; ID монстра в таблице целиком
+	[Fact]
+	public void AchievementCountsGoOnceIntoEachCell() {
+		Fresh();
+		NewProfile("BOB", "EN");
+		int all = Count(eAchCntType.DoodCnt), pen = AchiveLoader.GetCntValue(eLocType.None, eWeapon.Pen, eSkill.None, 0, eAchCntType.DoodCnt);
+		AchiveLoader.SetCntValue(eLocType.None, eWeapon.Pen, eSkill.None, 1002, eAchCntType.DoodCnt, 1);
+		AchiveLoader.SetCntValue(eLocType.None, eWeapon.Pen, eSkill.None, 2001, eAchCntType.DoodCnt, 1);
+		Assert.Equal(all + 2, Count(eAchCntType.DoodCnt));
+		Assert.Equal(pen + 2, AchiveLoader.GetCntValue(eLocType.None, eWeapon.Pen, eSkill.None, 0, eAchCntType.DoodCnt));
+		Assert.Equal(1, AchiveLoader.GetCntValue(eLocType.None, eWeapon.None, eSkill.None, 1, eAchCntType.DoodCnt));
+		Assert.Equal(1, AchiveLoader.GetCntValue(eLocType.None, eWeapon.None, eSkill.None, 2001, eAchCntType.DoodCnt));
+		Assert.Equal(all + 2, Count(eAchCntType.DoodCnt));
+		AchiveLoader.GI.AchiveStaff[4].DoodID = 2001;
+		AchiveLoader.SetCntValue(eLocType.World2, eWeapon.Pen, eSkill.None, 2001, eAchCntType.DoodCnt, 3);
+		AchiveLoader.CheckAchives();
+		Assert.Contains(4, AchiveLoader.GI.TakenAchives);
+	}
+
 	//Перезапуск, тот же профиль: мир 2, собранное, надетое, монеты, ключи, миссии; достижения не открываются снова
 	[Fact]
 	public void SavedRunResumesAfterRestart() {

@@ -155,7 +155,7 @@ public class AchiveLoader
 					if (TmpAchStr.DestroyedCnt > arr[(int)eAchCntType.DestroyedCnt]) { IsOk = false; }
 					if (TmpAchStr.DoodID != 0)
 					{
-						if (TmpAchStr.DoodCnt > arr[30 + TmpAchStr.DoodID]) { IsOk = false; }
+						if (TmpAchStr.DoodCnt > arr[30 + TmpAchStr.DoodID % 100]) { IsOk = false; }
 					}
 					else
 					{
@@ -209,7 +209,7 @@ public class AchiveLoader
 					if (TmpAchStr.DestroyedCnt > arr[(int)eAchCntType.DestroyedCnt]) { IsOk = false; }
 					if (TmpAchStr.DoodID != 0)
                     {
-						if (TmpAchStr.DoodCnt > arr[30 + TmpAchStr.DoodID]) { IsOk = false; }
+						if (TmpAchStr.DoodCnt > arr[30 + TmpAchStr.DoodID % 100]) { IsOk = false; }
 					}
 					else
                     {
@@ -254,7 +254,7 @@ public class AchiveLoader
 			GI.AchiveSaves.CalcStats[idx] = new int[130];
 			Items = GI.AchiveSaves.CalcStats[idx];
 		}
-		if (cDoodID != 0 && AchCntType == eAchCntType.DoodCnt && GI.AchiveSaves.CalcStats[idx].Length > (30 + cDoodID)) { Items[(int)AchCntType] = GI.AchiveSaves.CalcStats[idx][30 + cDoodID]; }
+		if (cDoodID != 0 && AchCntType == eAchCntType.DoodCnt && GI.AchiveSaves.CalcStats[idx].Length > (30 + cDoodID % 100)) { Items = (int[])Items.Clone(); Items[(int)AchCntType] = GI.AchiveSaves.CalcStats[idx][30 + cDoodID % 100]; }
 		return Items;
 	}
 
@@ -268,7 +268,7 @@ public class AchiveLoader
 			GI.AchiveRuns.CalcStats[idx] = new int[130];
 			Items = GI.AchiveRuns.CalcStats[idx];
 		}
-		if (cDoodID != 0 && AchCntType == eAchCntType.DoodCnt && GI.AchiveRuns.CalcStats[idx].Length > (30 + cDoodID)) { Items[(int)AchCntType] = GI.AchiveRuns.CalcStats[idx][30 + cDoodID]; }
+		if (cDoodID != 0 && AchCntType == eAchCntType.DoodCnt && GI.AchiveRuns.CalcStats[idx].Length > (30 + cDoodID % 100)) { Items = (int[])Items.Clone(); Items[(int)AchCntType] = GI.AchiveRuns.CalcStats[idx][30 + cDoodID % 100]; }
 		return Items;
 	}
 
@@ -348,7 +348,7 @@ public class AchiveLoader
 		{
 			SetCntValue(eLocType.None, eWeapon.None, eSkill.None, cDoodID, AchCntType, cVal, true);
 		}
-		if (UpdStatus != "100")
+		if (UpdStatus != "100" && cLocType != eLocType.None)
 		{
 			SetCntValue(cLocType, eWeapon.None, eSkill.None, cDoodID, AchCntType, cVal, true);
 		}
@@ -360,11 +360,11 @@ public class AchiveLoader
 		{
 			SetCntValue(eLocType.None, eWeapon.None, cSkill, cDoodID, AchCntType, cVal, true);
 		}
-		if (UpdStatus != "110" && cWeapon != eWeapon.None)
+		if (UpdStatus != "110" && cLocType != eLocType.None && cWeapon != eWeapon.None)
 		{
 			SetCntValue(cLocType, cWeapon, eSkill.None, cDoodID, AchCntType, cVal, true);
 		}
-		if (UpdStatus != "101" && cSkill != eSkill.None)
+		if (UpdStatus != "101" && cLocType != eLocType.None && cSkill != eSkill.None)
 		{
 			SetCntValue(cLocType, eWeapon.None, cSkill, cDoodID, AchCntType, cVal, true);
 		}

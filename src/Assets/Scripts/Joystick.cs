@@ -54,14 +54,16 @@ public class Joystick : MonoBehaviour, IPointerUpHandler, IDragHandler, IPointer
         newx = (int)(direction.x - m_StartPos.x - 48f);
 
         newx = Mathf.Clamp(newx, -MovementRange, MovementRange);
-        newPos.x = newx;
+        if (axesToUse != AxisOption.OnlyVertical)
+            newPos.x = newx;
 
         int newy;
 
         newy = (int)(direction.y - m_StartPos.y - 48f);
 
         newy = Mathf.Clamp(newy, -MovementRange, MovementRange);
-        newPos.y = newy;
+        if (axesToUse != AxisOption.OnlyHorizontal)
+            newPos.y = newy;
 
         tr.localPosition = new Vector3(m_StartPos.x + newPos.x, m_StartPos.y + newPos.y, m_StartPos.z);
         UpdateVirtualAxes(tr.localPosition);
@@ -96,11 +98,11 @@ public class Joystick : MonoBehaviour, IPointerUpHandler, IDragHandler, IPointer
 
     void Update()
     {
-        if (targetX != 0f)
+        if (targetX != 0f || GV.VelocyMoveX != 0f)
         {
             GV.VelocyMoveX = Mathf.SmoothStep(GV.VelocyMoveX, targetX, Time.deltaTime * 12f);
         }
-        if (targetY != 0f)
+        if (targetY != 0f || GV.VelocyMoveY != 0f)
         {
             GV.VelocyMoveY = Mathf.SmoothStep(GV.VelocyMoveY, targetY, Time.deltaTime * 12f);
         }

@@ -131,6 +131,8 @@ public class MissionsCtl : MonoBehaviour {
             }
             if (tM.NeededObj.Count == 0 && tM.PrizeObj.Count == 0) {
                 tM.bOnlySays = true;
+            } else {
+                tM.bOnlySays = false;
             }
         }
         return tM;
@@ -155,6 +157,9 @@ public class MissionsCtl : MonoBehaviour {
                     tmpM.bFailed = false;
                     tmpM.cGoTo_mID = 0;
                     tmpM.cGoTo_CurrInt = 0;
+                    foreach (GidCtl_c g in tmpM.NeededObj) {
+                        g.cCount = 0;
+                    }
                     tmpM.bQuiz = cMisType == eMisType.Quiz;
                     tmpM.cMissionSprite = "spMissionsign_" + UnityEngine.Random.Range(1, MissionLoader.GI.arrSprites.Length).ToString("D2");
                     if (cMisType == eMisType.Action) {
@@ -290,7 +295,8 @@ public class MissionsCtl : MonoBehaviour {
         tmp.bOnlySays = false;
         tmp.NeededObj.Clear();
         int numCnt = 0;
-        for (int i = 0; i < UnityEngine.Random.Range(1, 4); i++) {
+        int numNeeded = UnityEngine.Random.Range(1, 4);
+        for (int i = 0; i < numNeeded; i++) {
             numCnt = UnityEngine.Random.Range(2, 5);
             tmp.NeededObj.Add(new GidCtl_c(DoodlesLoader.GI.GetNextFromDoodleRandom(), 0, numCnt));
         }

@@ -30,6 +30,7 @@ public class DialogueCtl : MonoBehaviour {
         {
             if (oMission_c.cGoTo_mID == oMission_c.mID) {
                 oMission_c.CurrInt = oMission_c.cGoTo_CurrInt;
+                oMission_c.cGoTo_mID = 0;
             } else {
                 GV.cMissionsCtl.StartMission(oMission_c.cGoTo_mID);
                 return;
@@ -294,7 +295,7 @@ public class DialogueCtl : MonoBehaviour {
 
                     if (oMissionString.TypeSay == "Выход")
                     {
-                        mMySayDialog.cAnswerTextObj.GetComponentInChildren<UnityEngine.UI.Text>().text = oMissionString.Says;
+                        mMySayDialog.cAnswerTextObj.GetComponentInChildren<UnityEngine.UI.Text>(true).text = oMissionString.Says;
                         oMission_c.CurrInt = oMission_c.EndInt;
                         oMission_c.bOnlySays = true;
                         oMission_c.bActive = false;
@@ -303,7 +304,7 @@ public class DialogueCtl : MonoBehaviour {
                     }
                     if (oMissionString.TypeSay == "Диалог")
                     {
-                        mMySayDialog.cAnswerTextObj.GetComponentInChildren<UnityEngine.UI.Text>().text = oMissionString.Says;
+                        mMySayDialog.cAnswerTextObj.GetComponentInChildren<UnityEngine.UI.Text>(true).text = oMissionString.Says;
                     }
                     if (!oMission_c.bAnswered)
                     {

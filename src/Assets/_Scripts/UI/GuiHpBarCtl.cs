@@ -84,7 +84,7 @@ public class GuiHpBarCtl : MonoBehaviour {
                 HpSprites2[i].gameObject.SetActive(true);
                 HpSprites2[i].sprite = HP2_0;
             }
-            if(cHPctl.currHP >= (i + 1) * 200) {
+            if(cHPctl.currHP > i * 200) {
                 HpSprites2[i].sprite = HP2_4_4;
             }
             if(cHPctl.currHP > i * 200 && cHPctl.currHP < i * 200 + 151) {

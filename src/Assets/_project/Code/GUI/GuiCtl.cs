@@ -72,7 +72,7 @@ public class GuiCtl : MonoBehaviour
         if (GV.cAllControllers == null || GV.cAllControllers.pInGame == null) return;
         if (!goSystem.activeSelf || Time.frameCount == iMenuFrame) return;
 
-        //Системное меню: закрыть, по кругу Пауза <- Система -> Инвентарь
+        //Системное меню: закрыть, по кругу Инвентарь <- Система -> Пауза
         if (GV.cAllControllers.pInGame.GetButtonDown("ButtonY")) ShowPause(false);
         else if (GV.cAllControllers.pInGame.GetButtonDown("ButtonPrevMenu")) ShowInv(true);
         else if (GV.cAllControllers.pInGame.GetButtonDown("ButtonNextMenu")) ShowPause(true);

@@ -37,11 +37,11 @@ public class GuiPreviewChest : MonoBehaviour
             PreviewCntKey.text = "x1";
         }
 
-        if (GV.MyHero.HeroProps.Key == 0)
+        if (PreviewCntKey && GV.MyHero.HeroProps.Key == 0)
         {
             PreviewCntKey.color = GV.colAccessDenied;
         }
-        else
+        else if (PreviewCntKey)
         {
             PreviewCntKey.color = GV.colAccess;
         }

@@ -248,9 +248,9 @@ public class GuiPreviewCtl : MonoBehaviour
             PreviewArtefactFullDesc.text = string.Empty;
         }
 
-        PreviewEqualsParams.CalcProps(new tHeroParam(0, 0, 0, 0, 0, 0, -1f));
         if (PreviewEqualsParams != null)
         {
+            PreviewEqualsParams.CalcProps(new tHeroParam(0, 0, 0, 0, 0, 0, -1f));
             PreviewEqualsParams.gameObject.SetActive(false);
         }
     }

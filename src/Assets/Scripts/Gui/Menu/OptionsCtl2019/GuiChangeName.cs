@@ -616,7 +616,7 @@ public class GuiChangeName : MonoBehaviour
             PriorLang();
         }
 
-        if (GV.cAllControllers.pInGame.GetButtonDown("ButtonNextKey"))
+        if (GV.cAllControllers.pInGame.GetButtonDown("ButtonNextKey") && NameStats == eNameStatsType.EnterName)
         {
             NextKey();
         }
@@ -632,32 +632,32 @@ public class GuiChangeName : MonoBehaviour
             PriorKey(10);
         }
 
-        if (GV.cAllControllers.pInGame.GetButtonDown("ButtonPriorKey"))
+        if (GV.cAllControllers.pInGame.GetButtonDown("ButtonPriorKey") && NameStats == eNameStatsType.EnterName)
         {
             PriorKey();
         }
 
-        if (GV.cAllControllers.pInGame.GetButtonDown("ButtonX"))
+        if (GV.cAllControllers.pInGame.GetButtonDown("ButtonX") && NameStats == eNameStatsType.EnterName)
         {
             EnterKey();
         }
 
         // Если нажали пробел
-        if (Input.GetKeyDown(KeyCode.Space))
+        if (Input.GetKeyDown(KeyCode.Space) && NameStats == eNameStatsType.EnterName)
         {
             SelectKey(ListLetters.IndexOf("@"));
             EnterKey();
         }
 
         // Если нажали BackSpace
-        if (Input.GetKeyDown(KeyCode.Backspace))
+        if (Input.GetKeyDown(KeyCode.Backspace) && NameStats == eNameStatsType.EnterName)
         {
             SelectKey(ListLetters.IndexOf("%"));
             EnterKey();
         }
 
         // Любая клавиша на клавиатуре
-        if (Input.anyKeyDown)
+        if (Input.anyKeyDown && NameStats == eNameStatsType.EnterName)
         {
             if (!Input.GetKeyDown(KeyCode.Backspace) && !Input.GetKeyDown(KeyCode.Space) && !Input.GetKeyDown("@"))
             {
