@@ -186,6 +186,27 @@ public class FightTests {
 		});
 	}
 
+	//Осколки на оружии: пуля в монстре - четыре осколка, осколки в соседях больше не делятся
+	[Fact]
+	public void FragWeaponBulletSplitsOnce() {
+		World2();
+		Room r = EnterBattle();
+		Run("wait 1");
+		Vector3 p = Near(2.5f, 0f);
+		HP_ctl t = GV.cDoodlesMngr.GetDoodle(2001, p, r.cGameRoom.RoomObjs, r).GetComponent<HP_ctl>();
+		for (int i = 0; i < 12; i++) GV.cDoodlesMngr.GetDoodle(2001, p + Quaternion.Euler(0f, 0f, 30f * i) * Vector3.right * 0.9f, r.cGameRoom.RoomObjs, r);
+		foreach (MonsterCtl c in Monsters()) c.cHPCtl.maxHP = c.cHPCtl.currHP = 100000;
+		Weapon(eMod.FragAmmo4, () => {
+			HashSet<BulletCtl> b = new HashSet<BulletCtl>();
+			ShootAt(t);
+			for (int i = 0; i < 100; i++) {
+				Engine.Frame();
+				b.UnionWith(Object.FindObjectsOfType<BulletCtl>());
+			}
+			Assert.Equal(5, b.Count);
+		});
+	}
+
 	[Fact]
 	public void FreezeWeaponFreezesHitMonster() {
 		World2();

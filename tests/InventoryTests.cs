@@ -87,6 +87,17 @@ public class InventoryTests {
 		Assert.Contains("mana 1", Host.Look());
 	}
 
+	//Лечение выше четырех пятых здоровья: стадия снова полная
+	[Fact]
+	public void HealAboveFourFifthsGivesFullStage() {
+		World2();
+		Take(2301);
+		GV.MyHero.cHPCtl.ChangeHP(70);
+		TestGame.Run("wait 3.1", "click SkillBtn1");
+		Assert.Equal(130f, GV.MyHero.cHPCtl.currHP);
+		Assert.Equal(eHpStage.FullLife, GV.MyHero.cHPCtl.HpStage);
+	}
+
 	//Лечение у двери, в которую вошел, рядом с монстром: эффект не ведет героя в дверь, удары по эффекту не достаются герою
 	[Fact]
 	public void HealEffectNeitherPassesDoorsNorTakesHits() {
@@ -182,6 +193,18 @@ public class InventoryTests {
 		TestGame.Run("wait 1");
 		Assert.Equal(m.maxHP - 40f, m.currHP);
 		Assert.Equal(3, GV.MyHero.HeroProps.MP);
+	}
+
+	//Спрятавшийся (неуязвимый) монстр не прерывает удар током по соседу
+	[Fact]
+	public void PassiveSkillShocksPastHidingMonster() {
+		World2();
+		Take(4401);
+		HP_ctl hid = Monster(Near(1.5f)), m = Monster(Near(2f));
+		hid.GetComponent<MonsterCtl>().bVulnerable = false;
+		TestGame.Run("wait 1.2");
+		Assert.Equal(hid.maxHP, hid.currHP);
+		Assert.Equal(m.maxHP - 20f, m.currHP);
 	}
 
 	[Fact]

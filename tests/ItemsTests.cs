@@ -111,6 +111,22 @@ public class ItemsTests {
 		Assert.Equal(move, GV.MyHero.HeroParam.Move);
 	}
 
+	//Время уровня: бафф и новый запуск уровня его не обнуляют
+	[Fact]
+	public void LevelTimeSurvivesBuffAndReload() {
+		DungeonTests.Profile(2, 2);
+		TestGame.Run("wait 2");
+		float t = GV.MyHero.HeroParam.LocGameTime;
+		Assert.True(t > 0);
+		Drop(5);
+		TestGame.Run("wait 0.2");
+		Assert.True(GV.MyHero.HeroParam.LocGameTime >= t);
+		GV.Save();
+		Host.Start(GV.cRunScene);
+		Engine.Run(0.3f);
+		Assert.True(GV.MyHero.HeroParam.LocGameTime >= t);
+	}
+
 	[Fact]
 	public void OpenChestGivesThingsWhenTouched() {
 		Room r = World2(x => Chest(x, tChests.opened) != null);

@@ -98,6 +98,7 @@ public class WeaponCtl : MonoBehaviour
         ParamMod1 = null;
         ParamMod2 = null;
         ParamMod3 = null;
+        ParamModWeapon = null;
 
         if (GV.MyHero.EquipArt[9] != 0)
         {

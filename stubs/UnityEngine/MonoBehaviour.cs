@@ -22,6 +22,8 @@ namespace UnityEngine
 			}
 			return Engine.StartRoutine(this, (IEnumerator)m.Invoke(this, value == null ? null : new object[] { value }));
 		}
+
+		public void StopAllCoroutines() { Engine.StopRoutines(this, r => true); }
 	}
 
 	public class YieldInstruction

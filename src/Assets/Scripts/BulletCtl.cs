@@ -78,8 +78,8 @@ public class BulletCtl : MonoBehaviour {
 	}
 
 	public void Init (eDamageType cDamageType) {
-		cDamagerCtl.DamageType = cDamageType;
 		if (tr == null) InitCtls();
+		cDamagerCtl.DamageType = cDamageType;
 		DamagedOBJ.Clear ();
 		killed = false;
 		CurrDestr.DestrAfter(TimeLeft);
@@ -128,9 +128,11 @@ public class BulletCtl : MonoBehaviour {
 			cParentBullet.Mod1 == eMod.FragAmmo4 ||
 			cParentBullet.Mod2 == eMod.FragAmmo4 ||
 			cParentBullet.Mod3 == eMod.FragAmmo4 ||
+			cParentBullet.ModWeapon == eMod.FragAmmo4 ||
 			cParentBullet.Mod1 == eMod.FragAmmo8 ||
 			cParentBullet.Mod2 == eMod.FragAmmo8 ||
-			cParentBullet.Mod3 == eMod.FragAmmo8
+			cParentBullet.Mod3 == eMod.FragAmmo8 ||
+			cParentBullet.ModWeapon == eMod.FragAmmo8
 			) isUseFragAmmo4 = true;
 
 		Mod1 = cParentBullet.Mod1;

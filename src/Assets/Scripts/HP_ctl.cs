@@ -147,7 +147,7 @@ public class HP_ctl : MonoBehaviour
             currHP = 0;
         }
 
-        if (currHP == maxHP)
+        if (currHP / maxHP > 0.8f)
         {
             HpStage = eHpStage.FullLife;
         }
@@ -649,7 +649,7 @@ public class HP_ctl : MonoBehaviour
                     cAudioCtl.PlayDeath(0.2f);
                 }
 
-                GameObject cAnimExlode = new GameObject();
+                GameObject cAnimExlode = null;
                 int tmpID = int.Parse(currMonster.DoodStr.DoodID.ToString().Substring(1));
                 PrefabContainer tmpWorld = GV.cPrefabCtl.Worlds[GV.vSave.InWorld - 1];
                 if (tmpID < tmpWorld.MonstersExpl.Length)
@@ -702,7 +702,7 @@ public class HP_ctl : MonoBehaviour
             }
             yield return new WaitForSeconds(AnimDeathDelay);
 
-            GameObject cAnimExlode = new GameObject();
+            GameObject cAnimExlode = null;
             int tmpID = int.Parse(currMonster.DoodStr.DoodID.ToString().Substring(1));
             PrefabContainer tmpWorld = GV.cPrefabCtl.Worlds[GV.vSave.InWorld - 1];
             if (tmpID < tmpWorld.MonstersExpl.Length)
@@ -721,7 +721,7 @@ public class HP_ctl : MonoBehaviour
                     DoExpl(cAnimExlode);
                 }
             }
-            else
+            else if (cAnimExlode != null)
             {
                 DoExpl(cAnimExlode);
             }

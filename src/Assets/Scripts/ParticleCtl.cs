@@ -9,9 +9,9 @@ public class ParticleCtl : MonoBehaviour {
 	void OnTriggerEnter(Collider TargetCol) {
 		if(GV.GameStatus != tStatus.run) return;
 		if(!TargetCol.gameObject.CompareTag("MonsterBody") || DamagedOBJ.Contains(TargetCol.gameObject)) return;
-		DamagedOBJ.Add(TargetCol.gameObject);
 		MonsterCtl cMonster = TargetCol.gameObject.GetComponent<MonsterCtl>();
 		if(cMonster != null && (!cMonster.bVulnerable || !cMonster.bBulletVulnerable)) return;
+		DamagedOBJ.Add(TargetCol.gameObject);
 		HP_ctl cHP = TargetCol.gameObject.GetComponent<HP_ctl>();
 		if(cHP != null) cHP.ChangeHP(GetComponent<DamagerCtl>().BaseDamage, false, SkillType);
 	}

@@ -98,8 +98,8 @@ public class SkillCtl : MonoBehaviour
                 MonsterCtl monsterCtl = Cols[i].gameObject.GetComponent<MonsterCtl>();
                 if (monsterCtl != null)
                 {
-                    if (!monsterCtl.bVulnerable) return;
-                    if (!monsterCtl.bBulletVulnerable) return;
+                    if (!monsterCtl.bVulnerable) continue;
+                    if (!monsterCtl.bBulletVulnerable) continue;
                 }
                 Targets.Add(Cols[i].transform);
 

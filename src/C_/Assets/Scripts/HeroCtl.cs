@@ -545,7 +545,10 @@ public class HeroCtl : MonoBehaviour
     // ==========================================
     public void RecalcParam(bool bOnlystats = false)
     {
+        tHeroParam tmpOldParam = HeroParam;
         HeroParam = new tHeroParam(0, 0, 0, 0, 0, 0, -1);
+        HeroParam.GameTime = tmpOldParam.GameTime;
+        HeroParam.LocGameTime = tmpOldParam.LocGameTime;
 
         ChangeParams(new tHeroParam(StartParamMove, StartParamAttackDamage, StartParamKnowledge, StartParamAttackRange, StartParamLuck, StartParamMaxHP, -1));
 
@@ -649,6 +652,8 @@ public class HeroCtl : MonoBehaviour
 
             // Заливаем доп данные.
             ChangeParams(tmpHP);
+            HeroParam.GameTime = tmpHP.GameTime;
+            HeroParam.LocGameTime = tmpHP.LocGameTime;
         }
 
         // Загружаем CollectedArt.

@@ -25,6 +25,7 @@ public class BombCtl : MonoBehaviour {
         if (DamagedOBJ.Contains(TargetCol.gameObject)) return;
         DamagedOBJ.Add(TargetCol.gameObject);
         if (TargetCol.gameObject.CompareTag("MonsterBody") || TargetCol.gameObject.layer == LayerMask.NameToLayer("Bullet")) {
+            StopAllCoroutines();
             StartCoroutine(ieExplotion(0));
         }
     }

@@ -29,6 +29,7 @@ public class ParticleHitCTL : MonoBehaviour {
             if (tr.position == Mytarget) {
                 yield break;
             }
+            tr.position = Mytarget;
             yield return new WaitForSeconds(DelaySpawn);
         }
     }
