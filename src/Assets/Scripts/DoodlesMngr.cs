@@ -11,7 +11,7 @@ public class DoodlesMngr : MonoBehaviour {
         DoodlesString cDoodlesString;
         if (DoodlesLoader.GI.DoodlesStaff.TryGetValue(DoodID, out cDoodlesString)) {
             int cDoodGroupIndex = int.Parse(DoodID.ToString().Substring(1));
-            GameObject TargetPrefab= new GameObject();
+            GameObject TargetPrefab= null;
             if (DoodID >= 10500 && DoodID < 20800)
                 TargetPrefab = GV.cPrefabCtl.MiniBosses[(cDoodGroupIndex - 500)];
             else if (DoodID >= 20800 && DoodID < 20900)

@@ -281,7 +281,7 @@ public class MonsterCtl : MonoBehaviour
                                         Weakness = cCurse.aCurse[tmptmp].MoveWeakness;
                             }
 
-                            int cDir = Random.Range(0, 4);
+                            int cDir = Random.Range(0, 5);
                             if(NeedRandomMove)
                                 cDir = Random.Range(0, 9);
                             Vector2 vDir = Vector2.zero;
@@ -537,7 +537,7 @@ public class MonsterCtl : MonoBehaviour
                     if (DoodStr.tDoodAttak == eDoodAttak.Spawn)//Призыв новых доодлят в комнату
                     {
                         Vector3 tmpLocalPos = GetRandomSp(0);
-                        tmpLocalPos = CurrSpawnPoint.TransformPoint(CurrSpawnPoint.localPosition);
+                        tmpLocalPos = CurrSpawnPoint.position;
                         tmpLocalPos = cRoom.cGameRoom.RoomObjs.InverseTransformPoint(tmpLocalPos);
 
                         GameObject TpObj = GV.cPrefabCtl.SpawnObj(GV.cPrefabCtl.TeleportEffectOut,
@@ -586,15 +586,15 @@ public class MonsterCtl : MonoBehaviour
 
                         if ((Random.Range(0, 20) + DoodStr.DoodAttackRange + DoodStr.DoodCntBullet) < 15)
                         {
-                            if (cCurse.CurseDef == tCurse.poison)
+                            if (cCurse != null && cCurse.CurseDef == tCurse.poison)
                                 cBulletCtl.Mod1 = eMod.Poision;
-                            if (cCurse.CurseDef == tCurse.freeze)
+                            if (cCurse != null && cCurse.CurseDef == tCurse.freeze)
                                 cBulletCtl.Mod1 = eMod.Freeze;
-                            if (cCurse.CurseDef == tCurse.stun)
+                            if (cCurse != null && cCurse.CurseDef == tCurse.stun)
                                 cBulletCtl.Mod1 = eMod.Stun;
-                            if (cCurse.CurseDef == tCurse.slowly)
+                            if (cCurse != null && cCurse.CurseDef == tCurse.slowly)
                                 cBulletCtl.Mod1 = eMod.slowly;
-                            if (cCurse.CurseDef == tCurse.weak)
+                            if (cCurse != null && cCurse.CurseDef == tCurse.weak)
                                 cBulletCtl.Mod1 = eMod.weak;
                             
                             if (DoodStr.tDoodAttak == eDoodAttak.ShotExpl)

@@ -105,7 +105,7 @@ public class GameRoom : MonoBehaviour
 			SprMinimap.sprite = GV.cPrefabCtl.RoomMiniSprites[7]; //<---- если начинается игра, то это самое начало
 
 			//загружаем миникарты всех предметов если нужно
-			ArtefatCtl[] rArtefacts = RoomObjs.GetComponents<ArtefatCtl>();
+			ArtefatCtl[] rArtefacts = RoomObjs.GetComponentsInChildren<ArtefatCtl>();
 			foreach(ArtefatCtl rArt in rArtefacts)
 				if(rArt!=null)
 					rArt.ArtMinimap.gameObject.SetActive(true);

@@ -150,7 +150,7 @@ public class ObstacleCtl : MonoBehaviour
 
 
 			//базовый урон препятствия
-			int rDam = cDamagerCtl.BaseDamage;
+			int rDam = cDamagerCtl != null ? cDamagerCtl.BaseDamage : 0;
 
 
 			//если это игрок, то урон зависит от уровня и здоровья героя
@@ -161,7 +161,7 @@ public class ObstacleCtl : MonoBehaviour
 			
 
 			//оглушение шипами
-			if(rHP != null && ObstacleType == eCellType.Spikes)
+			if(rHP != null && rCurse != null && ObstacleType == eCellType.Spikes)
 			{
 				rCurse.CurseStart(rDam,tCurse.stun,Color.green,1,eSkill.None);
 			}

@@ -41,8 +41,8 @@ public class BossCtl : MonoBehaviour
         }
         if (bNewInit)
         {
-            ChangeHP(-maxHP - 1f);
             HPBarImage = GV.cGuiCtl.BossHp;
+            ChangeHP(-maxHP - 1f);
             cBossState = eBossState.None;
             currMonster = go.GetComponent<MonsterCtl>();
             Survivors = new List<GameObject>();

@@ -149,7 +149,7 @@ public class PrefabCtl : MonoBehaviour {
                 return bNeedLocal ? cPos : TrFrom.TransformPoint(cPos);
             }
         }
-        return GetRandomSp(num_tries + 1, TrFrom, fRadius, cOffSet, bNeedLocal, 0.35f);
+        return GetRandomSp(num_tries + 1, TrFrom, fRadius, cOffSet, bNeedLocal, fRadiusOverlap, TrCheck);
     }
 
     public GameObject GetPortalOut(Vector3 cPos, Quaternion cRot, Vector3 clocalScale, Transform cParent, Room cRoom, int cCurrWorld = -1) {

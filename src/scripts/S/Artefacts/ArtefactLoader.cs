@@ -67,6 +67,9 @@ public class ArtefactLoader
 			InitRandomThings ();
 			tmpList =  RandomThings[GV.vSave.InWorld-1];
 		}
+		if (tmpList.Count == 0) {
+			return 0;
+		}
 		int tmpID = tmpList[tmpList.Count-1];
 		tmpList.RemoveAt(tmpList.Count-1);
 		return tmpID;

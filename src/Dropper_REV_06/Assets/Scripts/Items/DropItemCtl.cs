@@ -21,7 +21,7 @@ public class DropItemCtl : MonoBehaviour {
 	}
 
     public Vector3 GetRandomSp(int num_tries, bool bNeedLocal = false) {
-        if (num_tries > MAX_TRIES) return Vector3.zero;
+        if (num_tries > MAX_TRIES || num_tries >= SpawnPoints.Length) return Vector3.zero;
         int n = num_tries;
         Vector3 cPos = SpawnPoints[n].position;
         Collider[] hitColliders = Physics.OverlapSphere(cPos, 0.25f);
