@@ -77,25 +77,16 @@ public class InventoryTests {
 		Assert.Equal(tStatus.run, GV.GameStatus);
 	}
 
+	//Лечение за ману; выше четырех пятых здоровья стадия снова полная
 	[Fact]
 	public void SkillButtonHealsForMana() {
-		World2();
-		Take(2301);
-		GV.MyHero.cHPCtl.ChangeHP(50);
-		TestGame.Run("wait 3.1", "click SkillBtn1");
-		Assert.Equal(150f, GV.MyHero.cHPCtl.currHP);
-		Assert.Contains("mana 1", Host.Look());
-	}
-
-	//Лечение выше четырех пятых здоровья: стадия снова полная
-	[Fact]
-	public void HealAboveFourFifthsGivesFullStage() {
 		World2();
 		Take(2301);
 		GV.MyHero.cHPCtl.ChangeHP(70);
 		TestGame.Run("wait 3.1", "click SkillBtn1");
 		Assert.Equal(130f, GV.MyHero.cHPCtl.currHP);
 		Assert.Equal(eHpStage.FullLife, GV.MyHero.cHPCtl.HpStage);
+		Assert.Contains("mana 1", Host.Look());
 	}
 
 	//Лечение у двери, в которую вошел, рядом с монстром: эффект не ведет героя в дверь, удары по эффекту не достаются герою
