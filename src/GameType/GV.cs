@@ -94,8 +94,8 @@ public static class GV {
 		BinaryFormatter bf = new BinaryFormatter();
 		MemoryStream ms = new MemoryStream();
 		bf.Serialize(ms, vSave);
-		SPlayerPrefs.SetString(SaveName + "O", System.Convert.ToBase64String(ms.GetBuffer()));
-		SPlayerPrefs.Save();
+		PlayerPrefs.SetString(SaveName + "O", System.Convert.ToBase64String(ms.GetBuffer()));
+		PlayerPrefs.Save();
 	}//End
 	#endregion Save_worlds
 	#region Save
@@ -113,14 +113,14 @@ public static class GV {
 		var ms = new MemoryStream();				
 		vSaveGlobal.SaveTime = Int32.Parse(DateTime.Today.ToString("HHmmddMMyyyy"));
 		bf.Serialize(ms, vSaveGlobal);
-		SPlayerPrefs.SetString(GlobalSaveName + "O", System.Convert.ToBase64String(ms.GetBuffer()));
-		SPlayerPrefs.Save();
+		PlayerPrefs.SetString(GlobalSaveName + "O", System.Convert.ToBase64String(ms.GetBuffer()));
+		PlayerPrefs.Save();
 	}//End       
 	#endregion SaveGlobal
 	#region Load
 	public static void LoadGlobal() {		
 		//Global
-		string data_1 = SPlayerPrefs.GetString(GlobalSaveName + "O");
+		string data_1 = PlayerPrefs.GetString(GlobalSaveName + "O");
 		if (!String.IsNullOrEmpty(data_1)) {
 			BinaryFormatter bf = new BinaryFormatter();
 			MemoryStream ms = new MemoryStream(System.Convert.FromBase64String(data_1));
@@ -137,7 +137,7 @@ public static class GV {
 	public static void Load() {
 		LoadGlobal();
 		//World
-		string data = SPlayerPrefs.GetString(SaveName + "O");
+		string data = PlayerPrefs.GetString(SaveName + "O");
 		if (!String.IsNullOrEmpty(data)) {
 			BinaryFormatter bf = new BinaryFormatter();
 			MemoryStream ms = new MemoryStream(System.Convert.FromBase64String(data));

@@ -678,24 +678,24 @@ public void Init()
         BinaryFormatter bf = new BinaryFormatter();
         MemoryStream ms = new MemoryStream();
         bf.Serialize(ms, aWormMission);
-        SPlayerPrefs.SetString(GV.SaveName + "MEW", Convert.ToBase64String(ms.GetBuffer()));
-        SPlayerPrefs.Save();
+        PlayerPrefs.SetString(GV.SaveName + "MEW", Convert.ToBase64String(ms.GetBuffer()));
+        PlayerPrefs.Save();
         ms = new MemoryStream();
         bf.Serialize(ms, aGlobalWormMission);
-        SPlayerPrefs.SetString(GV.SaveName + "MEWG", Convert.ToBase64String(ms.GetBuffer()));
-        SPlayerPrefs.Save();
+        PlayerPrefs.SetString(GV.SaveName + "MEWG", Convert.ToBase64String(ms.GetBuffer()));
+        PlayerPrefs.Save();
         ms = new MemoryStream();
         bf.Serialize(ms, aWorm2Mission);
-        SPlayerPrefs.SetString(GV.SaveName + "MEW2", Convert.ToBase64String(ms.GetBuffer()));
-        SPlayerPrefs.Save();
+        PlayerPrefs.SetString(GV.SaveName + "MEW2", Convert.ToBase64String(ms.GetBuffer()));
+        PlayerPrefs.Save();
         ms = new MemoryStream();
         bf.Serialize(ms, aWorm3Mission);
-        SPlayerPrefs.SetString(GV.SaveName + "MEW3", Convert.ToBase64String(ms.GetBuffer()));
-        SPlayerPrefs.Save();
+        PlayerPrefs.SetString(GV.SaveName + "MEW3", Convert.ToBase64String(ms.GetBuffer()));
+        PlayerPrefs.Save();
         ms = new MemoryStream();
         bf.Serialize(ms, aWorm4Mission);
-        SPlayerPrefs.SetString(GV.SaveName + "MEW4", Convert.ToBase64String(ms.GetBuffer()));
-        SPlayerPrefs.Save();
+        PlayerPrefs.SetString(GV.SaveName + "MEW4", Convert.ToBase64String(ms.GetBuffer()));
+        PlayerPrefs.Save();
     }
 
 
@@ -704,7 +704,7 @@ public void Init()
     /// </summary>
     public void Load()
     {
-        string svdGame = SPlayerPrefs.GetString(GV.SaveName + "MEW");
+        string svdGame = PlayerPrefs.GetString(GV.SaveName + "MEW");
         if (!string.IsNullOrEmpty(svdGame))
         {
             BinaryFormatter bf = new BinaryFormatter();
@@ -716,7 +716,7 @@ public void Init()
             aWormMission = new List<Mentor_c>();
         }
 
-        svdGame = SPlayerPrefs.GetString(GV.SaveName + "MEWG");
+        svdGame = PlayerPrefs.GetString(GV.SaveName + "MEWG");
         if (!string.IsNullOrEmpty(svdGame))
         {
             BinaryFormatter bf = new BinaryFormatter();
@@ -727,7 +727,7 @@ public void Init()
         {
             aGlobalWormMission = new List<Mentor_c>();
         }
-        svdGame = SPlayerPrefs.GetString(GV.SaveName + "MEW2");
+        svdGame = PlayerPrefs.GetString(GV.SaveName + "MEW2");
         if (!string.IsNullOrEmpty(svdGame))
         {
             BinaryFormatter bf = new BinaryFormatter();
@@ -738,7 +738,7 @@ public void Init()
         {
             aWorm2Mission = new List<Mentor_c>();
         }
-        svdGame = SPlayerPrefs.GetString(GV.SaveName + "MEW3");
+        svdGame = PlayerPrefs.GetString(GV.SaveName + "MEW3");
         if (!string.IsNullOrEmpty(svdGame))
         {
             BinaryFormatter bf = new BinaryFormatter();
@@ -749,7 +749,7 @@ public void Init()
         {
             aWorm3Mission = new List<Mentor_c>();
         }
-        svdGame = SPlayerPrefs.GetString(GV.SaveName + "MEW4");
+        svdGame = PlayerPrefs.GetString(GV.SaveName + "MEW4");
         if (!string.IsNullOrEmpty(svdGame))
         {
             BinaryFormatter bf = new BinaryFormatter();

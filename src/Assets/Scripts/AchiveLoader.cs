@@ -95,13 +95,13 @@ public class AchiveLoader
 		BinaryFormatter binFormatter = new BinaryFormatter();
 		MemoryStream mStream = new MemoryStream();
 		binFormatter.Serialize(mStream, GI.TakenAchives);
-		SPlayerPrefs.SetString(GV.GlobalSaveName + "TAK22", Convert.ToBase64String(mStream.GetBuffer()));
-		SPlayerPrefs.Save();
+		PlayerPrefs.SetString(GV.GlobalSaveName + "TAK22", Convert.ToBase64String(mStream.GetBuffer()));
+		PlayerPrefs.Save();
 	}
 
 	public static void LoadTaken()
 	{
-		string cSaveString = SPlayerPrefs.GetString(GV.GlobalSaveName + "TAK22");
+		string cSaveString = PlayerPrefs.GetString(GV.GlobalSaveName + "TAK22");
 		if (!string.IsNullOrEmpty(cSaveString))
 		{
 			BinaryFormatter binForm = new BinaryFormatter();
@@ -395,17 +395,17 @@ public class AchiveLoader
 		BinaryFormatter binFormatter = new BinaryFormatter();        
 		MemoryStream mStream = new MemoryStream();
 		binFormatter.Serialize(mStream, GI.AchiveSaves);
-		SPlayerPrefs.SetString(GV.SaveName + "ACH", Convert.ToBase64String(mStream.GetBuffer()));
-		SPlayerPrefs.Save();
+		PlayerPrefs.SetString(GV.SaveName + "ACH", Convert.ToBase64String(mStream.GetBuffer()));
+		PlayerPrefs.Save();
 		mStream = new MemoryStream();
 		binFormatter.Serialize(mStream, GI.AchiveRuns);
-		SPlayerPrefs.SetString(GV.SaveName + "ACR", Convert.ToBase64String(mStream.GetBuffer()));
-		SPlayerPrefs.Save();
+		PlayerPrefs.SetString(GV.SaveName + "ACR", Convert.ToBase64String(mStream.GetBuffer()));
+		PlayerPrefs.Save();
 	}
 
 	public static void Load()
     {
-		string cSaveString = SPlayerPrefs.GetString(GV.SaveName + "ACH");
+		string cSaveString = PlayerPrefs.GetString(GV.SaveName + "ACH");
 		if (!string.IsNullOrEmpty(cSaveString))
 		{
 			BinaryFormatter binForm = new BinaryFormatter();
@@ -418,7 +418,7 @@ public class AchiveLoader
 			Wipe();
 			Save();
 		}
-		cSaveString = SPlayerPrefs.GetString(GV.SaveName + "ACR");
+		cSaveString = PlayerPrefs.GetString(GV.SaveName + "ACR");
 		if (!string.IsNullOrEmpty(cSaveString))
 		{
 			BinaryFormatter binForm = new BinaryFormatter();

@@ -34,11 +34,11 @@ public class MissionsCtl : MonoBehaviour {
         BinaryFormatter bf = new BinaryFormatter();
         MemoryStream ms = new MemoryStream();
         bf.Serialize(ms, aMission);
-        SPlayerPrefs.SetString(GV.SaveName + "M", System.Convert.ToBase64String(ms.GetBuffer()));
-        SPlayerPrefs.Save();
+        PlayerPrefs.SetString(GV.SaveName + "M", System.Convert.ToBase64String(ms.GetBuffer()));
+        PlayerPrefs.Save();
     }
     public void Load() {
-        string tmpStr = SPlayerPrefs.GetString(GV.SaveName + "M");
+        string tmpStr = PlayerPrefs.GetString(GV.SaveName + "M");
         if (!string.IsNullOrEmpty(tmpStr)) {
             BinaryFormatter bf = new BinaryFormatter();
             MemoryStream ms = new MemoryStream(System.Convert.FromBase64String(tmpStr));

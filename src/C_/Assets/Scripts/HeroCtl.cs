@@ -607,26 +607,26 @@ public class HeroCtl : MonoBehaviour
 
         // Сохраняем HeroProps.
         bf.Serialize(ms, HeroProps);
-        SPlayerPrefs.SetString(GV.SaveName + "HPS", Convert.ToBase64String(ms.GetBuffer()));
-        SPlayerPrefs.Save();
+        PlayerPrefs.SetString(GV.SaveName + "HPS", Convert.ToBase64String(ms.GetBuffer()));
+        PlayerPrefs.Save();
 
         // Сохраняем HeroParam.
         ms = new MemoryStream();
         bf.Serialize(ms, HeroParam);
-        SPlayerPrefs.SetString(GV.SaveName + "HPM", Convert.ToBase64String(ms.GetBuffer()));
-        SPlayerPrefs.Save();
+        PlayerPrefs.SetString(GV.SaveName + "HPM", Convert.ToBase64String(ms.GetBuffer()));
+        PlayerPrefs.Save();
 
         // Сохраняем CollectedArt.
         ms = new MemoryStream();
         bf.Serialize(ms, CollectedArt);
-        SPlayerPrefs.SetString(GV.SaveName + "CPA", Convert.ToBase64String(ms.GetBuffer()));
-        SPlayerPrefs.Save();
+        PlayerPrefs.SetString(GV.SaveName + "CPA", Convert.ToBase64String(ms.GetBuffer()));
+        PlayerPrefs.Save();
 
         // Сохраняем EquipArt.
         ms = new MemoryStream();
         bf.Serialize(ms, EquipArt);
-        SPlayerPrefs.SetString(GV.SaveName + "CEA", Convert.ToBase64String(ms.GetBuffer()));
-        SPlayerPrefs.Save();
+        PlayerPrefs.SetString(GV.SaveName + "CEA", Convert.ToBase64String(ms.GetBuffer()));
+        PlayerPrefs.Save();
     }
 
     // Загружаем.
@@ -634,7 +634,7 @@ public class HeroCtl : MonoBehaviour
     {
         string ss;
         // Загружаем HeroProps.
-        ss = SPlayerPrefs.GetString(GV.SaveName + "HPS");
+        ss = PlayerPrefs.GetString(GV.SaveName + "HPS");
         if (!String.IsNullOrEmpty(ss))
         {
             BinaryFormatter bf = new BinaryFormatter();
@@ -643,7 +643,7 @@ public class HeroCtl : MonoBehaviour
         }
 
         // Загружаем HeroParam.
-        ss = SPlayerPrefs.GetString(GV.SaveName + "HPM");
+        ss = PlayerPrefs.GetString(GV.SaveName + "HPM");
         if (!String.IsNullOrEmpty(ss))
         {
             BinaryFormatter bf = new BinaryFormatter();
@@ -657,7 +657,7 @@ public class HeroCtl : MonoBehaviour
         }
 
         // Загружаем CollectedArt.
-        ss = SPlayerPrefs.GetString(GV.SaveName + "CPA");
+        ss = PlayerPrefs.GetString(GV.SaveName + "CPA");
         if (!String.IsNullOrEmpty(ss))
         {
             BinaryFormatter bf = new BinaryFormatter();
@@ -666,7 +666,7 @@ public class HeroCtl : MonoBehaviour
         }
 
         // Загружаем EquipArt.
-        ss = SPlayerPrefs.GetString(GV.SaveName + "CEA");
+        ss = PlayerPrefs.GetString(GV.SaveName + "CEA");
         if (!String.IsNullOrEmpty(ss))
         {
             BinaryFormatter bf = new BinaryFormatter();
