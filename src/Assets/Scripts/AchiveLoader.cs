@@ -284,8 +284,7 @@ public class AchiveLoader
 
 	private static int CreateIdx(eLocType cLocType, eWeapon cWeapon, eSkill cSkill)
     {
-		int val = ((int)cLocType * 1000) + ((int)cSkill * 10) + (int)cWeapon;
-		return val;
+		return ((int)cLocType * 1000) + ((int)cSkill * 10) + (int)cWeapon;
 	}
 
 	public static void SetCntValue(eLocType cLocType, eWeapon cWeapon, eSkill cSkill, int cDoodID, eAchCntType AchCntType, int cVal, bool NeedOne = false)

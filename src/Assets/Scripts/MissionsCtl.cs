@@ -62,7 +62,7 @@ public class MissionsCtl : MonoBehaviour {
         }
         return r;
     }
-    public Mission_c GetMissionFromStaffByID(int cmID, eMisType cMisType = 0) {
+    public Mission_c GetMissionFromStaffByID(int cmID, eMisType cMisType = eMisType.Normal) {
         List<MissionString> tmpM = GetMissionStuffByMid(cmID);
         Mission_c tM = new Mission_c();
         tM.mID = cmID;
@@ -140,7 +140,6 @@ public class MissionsCtl : MonoBehaviour {
     public void StartMission(int mID, bool cNeedDialog = true, bool cNeedCreate = false, eMisType cMisType = eMisType.Normal) {
         LastID++;
         Mission_c tmpM = GetMissionByID(mID);
-        List<MissionString> tmpS = GetMissionStuffByMid(mID);
         if (tmpM == null || cNeedCreate) {
             tmpM = GetMissionFromStaffByID(mID, cMisType);
             aMission.Add(tmpM);
@@ -204,7 +203,6 @@ public class MissionsCtl : MonoBehaviour {
         if (GV.cDungeon.CurrentRoom.GRStatus != tGameRoomStatus.run) {
             return;
         }
-        bool ShowFinish = false;
         foreach (Mission_c m in aMission) {
             if (!m.bActive) {
                 continue;
@@ -230,10 +228,8 @@ public class MissionsCtl : MonoBehaviour {
                 GV.cLogCtl.AddLog(eLogObjType.Mission, m.cMissionSprite, 1, 0, 0);
 
                 GV.cGuiCtl.DoInfo(m.cMissionName, MissionLoader.GetSprite(m.cMissionSprite), GV.cPrefabCtl.InfoBgSprites[3], GV.cPrefabCtl.InfoBgAudio[3], 6f, true, LangLoader.GI.CheckAndReplace("Просьба Выполнена, забери награду в списке Заданий"));
-                ShowFinish = false;
             }
             if (bNeed && m.mID >= 2000 && m.mID < 3000) {
-                ShowFinish = true;
                 AchiveLoader.SetCntValue((eLocType)GV.vSave.InWorld, GV.MyHeroWeapon.WeaponType, eSkill.None, 0, eAchCntType.QuizCnt, 1, false);
                 AchiveLoader.Save();
                 m.bFinished = true; GetPrize(m.mID);
