@@ -11,7 +11,7 @@ public class GuiMentorDialog : MonoBehaviour {
     private int SelectedGrdIdx;
     private List<Mentor_c> WorkList;
     public GuiBtn LastSelBtn;
-    private float fAlphaSelected =.5f;
+    private float fAlphaUnselected =.5f;
 
     public void FillMentorBtn(List <Mentor_c> aMentorMissions) {
         WorkList = new List<Mentor_c>();
@@ -89,7 +89,7 @@ public class GuiMentorDialog : MonoBehaviour {
                 }
                 if (cButton.cCanvasGroup != null)
                 {
-                    cButton.cCanvasGroup.alpha = fAlphaSelected;
+                    cButton.cCanvasGroup.alpha = fAlphaUnselected;
                     cButton.transform.localScale = Vector3.one * 0.9f;
                 }
             }
@@ -105,7 +105,7 @@ public class GuiMentorDialog : MonoBehaviour {
 
         if ((LastSelBtn != null) && (LastSelBtn.cCanvasGroup != null))
         {
-            LastSelBtn.cCanvasGroup.alpha = fAlphaSelected;
+            LastSelBtn.cCanvasGroup.alpha = fAlphaUnselected;
             LastSelBtn.transform.localScale = Vector3.one * 0.9f;
         }
         LastSelBtn = MentBtns[SelectedIdx - SelectedGrdIdx];

@@ -20,7 +20,7 @@ public class MySayDialog : MonoBehaviour {
     private Mission_c cMission;
     private bool bPaused;                       //Пауза поставлена диалогом
     private int iSayFrame = -1;
-    private float fAlphaSelected = .5f;
+    private float fAlphaUnselected = .5f;
 
     /// <summary>
     /// Показать реплику
@@ -87,7 +87,7 @@ public class MySayDialog : MonoBehaviour {
             return;
         }
         if (SelectedBtn != null && SelectedBtn.GetComponent<GuiBtn>().cCanvasGroup != null) {
-            SelectedBtn.GetComponent<GuiBtn>().cCanvasGroup.alpha = fAlphaSelected;
+            SelectedBtn.GetComponent<GuiBtn>().cCanvasGroup.alpha = fAlphaUnselected;
         }
         SelectedBtnIdx = cIdx;
         SelectedBtn = cAnswerBtns[cIdx];
