@@ -707,7 +707,7 @@ public class GuiInvCtl : MonoBehaviour
         if (cArtstr.ArtMaxHP > weight) { weight = cArtstr.ArtMaxHP; weighType = tDropZone.MaxHP; }
         if (cArtstr.ArtMove > weight) { weight = cArtstr.ArtMove; weighType = tDropZone.Move; }
 
-        bool isDifferent = false;
+        bool isSuitable = false;
 
         foreach (DropZone _cDZ in ListDZ)
         {
@@ -724,13 +724,13 @@ public class GuiInvCtl : MonoBehaviour
                 _cDZ.spEquip.gameObject.SetActive(false);
             }
             _cDZ.isPossible = false;
-            isDifferent = false;
+            isSuitable = false;
 
             if (cArtstr.ArtType == eArtefact.ActiveSkill)
             {
                 if (_cDZ.TypeDropZone == tDropZone.SkillActive1 || _cDZ.TypeDropZone == tDropZone.SkillActive2)
                 {
-                    isDifferent = true;
+                    isSuitable = true;
                 }
             }
 
@@ -738,24 +738,24 @@ public class GuiInvCtl : MonoBehaviour
             {
                 if (_cDZ.TypeDropZone == tDropZone.SkillPassive1 || _cDZ.TypeDropZone == tDropZone.SkillPassive2)
                 {
-                    isDifferent = true;
+                    isSuitable = true;
                 }
             }
 
             if (cArtstr.ArtType == eArtefact.Weapon && _cDZ.TypeDropZone == tDropZone.AttackDamage)
             {
-                isDifferent = true;
+                isSuitable = true;
             }
 
             if (cArtstr.ArtType == eArtefact.Mod)
             {
                 if (_cDZ.TypeDropZone == tDropZone.Mod1 || _cDZ.TypeDropZone == tDropZone.Mod2 || _cDZ.TypeDropZone == tDropZone.Mod3)
                 {
-                    isDifferent = true;
+                    isSuitable = true;
                 }
             }
 
-            if (_cDZ.TypeDropZone == weighType) isDifferent = true;
+            if (_cDZ.TypeDropZone == weighType) isSuitable = true;
 
             if (cArtstr.ArtAttackDamage == cArtstr.ArtAttackRange &&
                 cArtstr.ArtAttackDamage == cArtstr.ArtKnowledge &&
@@ -772,14 +772,14 @@ public class GuiInvCtl : MonoBehaviour
                     _cDZ.TypeDropZone == tDropZone.Move
                     )
                 {
-                    if (!_cDZ.cAttached) isDifferent = true;
+                    if (!_cDZ.cAttached) isSuitable = true;
                 }
             }
 
-            if (cArtstr.ArtType == eArtefact.Weapon && _cDZ.TypeDropZone == tDropZone.AttackDamage) isDifferent = true;
-            else if (_cDZ.TypeDropZone == tDropZone.AttackDamage) isDifferent = false;
+            if (cArtstr.ArtType == eArtefact.Weapon && _cDZ.TypeDropZone == tDropZone.AttackDamage) isSuitable = true;
+            else if (_cDZ.TypeDropZone == tDropZone.AttackDamage) isSuitable = false;
 
-            if (isDifferent)
+            if (isSuitable)
             {
                 if (_cDZ.TypeDropZone != tDropZone.Simple)
                 {

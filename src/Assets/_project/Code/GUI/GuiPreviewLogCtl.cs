@@ -52,30 +52,30 @@ public class GuiPreviewLogCtl : MonoBehaviour
             PreviewArtefactImage.sprite = GV.cArtefactMngr.GetArtSprite(tmpArtStr);
         }
 
-        int tmpDust = 0;
+        int tmpCnt = 0;
         if (tmpArtStr.ArtAdd_coin != 0)
         {
-            tmpDust = tmpArtStr.ArtAdd_coin;
+            tmpCnt = tmpArtStr.ArtAdd_coin;
         }
 
         if (tmpArtStr.ArtAdd_key != 0)
         {
-            tmpDust = tmpArtStr.ArtAdd_key;
+            tmpCnt = tmpArtStr.ArtAdd_key;
         }
 
         if (tmpArtStr.ArtAdd_MP != 0)
         {
-            tmpDust = tmpArtStr.ArtAdd_MP;
+            tmpCnt = tmpArtStr.ArtAdd_MP;
         }
 
         if (tmpArtStr.ArtHP_up != 0)
         {
-            tmpDust = tmpArtStr.ArtHP_up*50;
+            tmpCnt = tmpArtStr.ArtHP_up*50;
         }
 
         if (PreviewArtefactCnt)
         {
-            PreviewArtefactCnt.text = "x" + tmpDust;
+            PreviewArtefactCnt.text = "x" + tmpCnt;
         }
     }
 
