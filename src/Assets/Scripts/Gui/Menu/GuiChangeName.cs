@@ -343,7 +343,7 @@ public class GuiChangeName : MonoBehaviour
         SelectKey(NewKeyIdx);
     }
 
-    public void SelectKey(int RowNum)
+    public void SelectKey(int KeyIdx)
     {
         // Убираем старое выделение
         if (KeyBtns[SelectedKeyIdx])
@@ -351,7 +351,7 @@ public class GuiChangeName : MonoBehaviour
             KeyBtns[SelectedKeyIdx].spSelect.gameObject.SetActive(false);
         }
 
-        SelectedKeyIdx   = RowNum;
+        SelectedKeyIdx   = KeyIdx;
 
         // Устанавливаем новое выделение
         if (KeyBtns[SelectedKeyIdx])
@@ -388,25 +388,25 @@ public class GuiChangeName : MonoBehaviour
 
     public void NextLang(int offset = 1)
     {
-        int NewKeyIdx = SelectedLangIdx + offset;
-        if (NewKeyIdx >= 2)
+        int NewLangIdx = SelectedLangIdx + offset;
+        if (NewLangIdx >= 2)
         {
-            NewKeyIdx = 0;
+            NewLangIdx = 0;
         }
-        SelectLang(NewKeyIdx);
+        SelectLang(NewLangIdx);
     }
 
     public void PriorLang(int offset = 1)
     {
-        int NewKeyIdx = SelectedLangIdx - offset;
-        if (NewKeyIdx < 0)
+        int NewLangIdx = SelectedLangIdx - offset;
+        if (NewLangIdx < 0)
         {
-            NewKeyIdx = 1;
+            NewLangIdx = 1;
         }
-        SelectLang(NewKeyIdx);
+        SelectLang(NewLangIdx);
     }
 
-    public void SelectLang(int RowNum)
+    public void SelectLang(int LangIdx)
     {
         // Убираем старое выделение
         if (LangBtns[SelectedLangIdx])
@@ -414,7 +414,7 @@ public class GuiChangeName : MonoBehaviour
             LangBtns[SelectedLangIdx].spSelect.gameObject.SetActive(false);
         }
 
-        SelectedLangIdx   = RowNum;
+        SelectedLangIdx   = LangIdx;
 
         // Устанавливаем новое выделение
         if (LangBtns[SelectedLangIdx])
@@ -441,9 +441,8 @@ public class GuiChangeName : MonoBehaviour
     public char[] GetLetters()
     {
         string    letters = "1234567890QWERTYUIOPASDFGHJKL_ZXCVBNM@%";
-        char[]    chars   = letters.ToCharArray();
 
-        return chars;
+        return letters.ToCharArray();
     }
     public void NewName()
     {
@@ -662,7 +661,7 @@ public class GuiChangeName : MonoBehaviour
             if (!Input.GetKeyDown(KeyCode.Backspace) && !Input.GetKeyDown(KeyCode.Space) && !Input.GetKeyDown("@"))
             {
                 foreach (string vKey in ListLetters){
-                    if (vKey != "%" && vKey != "@" && Input.GetKeyDown(vKey.ToString().ToLower())) {
+                    if (vKey != "%" && vKey != "@" && Input.GetKeyDown(vKey.ToLower())) {
                         SelectKey(ListLetters.IndexOf(vKey));
                         EnterKey();
                         break;
