@@ -247,8 +247,8 @@ public class GidCtl : MonoBehaviour {
     public GidCtl(int cgID) {
         gID = cgID;
     }
-    public bool CompareGidCtl(GidCtl cgID) {
-        if (cgID.gID == gID) return true;
+    public bool CompareGidCtl(GidCtl cGidCtl) {
+        if (cGidCtl.gID == gID) return true;
         return false;
     }
 }//End Class

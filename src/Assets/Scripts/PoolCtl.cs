@@ -11,7 +11,7 @@ public class PoolCtl : MonoBehaviour {
 		if(cOwner != null && cOwner.cPrefabPool != null) return cOwner.cPrefabPool.GetPooledInstance(null);
 		foreach(GameObject go in arrPooled)
 			if(go != null && !go.activeSelf) return go;
-		GameObject cGO = Instantiate(gameObject) as GameObject;
+		GameObject cGO = Instantiate(gameObject);
 		cGO.GetComponent<PoolCtl>().cPrefabPool = this;
 		arrPooled.Add(cGO);
 		return cGO;

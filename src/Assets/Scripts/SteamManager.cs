@@ -3,7 +3,7 @@ using UnityEngine;
 [DisallowMultipleComponent]
 public class SteamManager : MonoBehaviour
 {
-    private static bool s_EverInialized = false;
+    private static bool s_EverInitialized = false;
 
     private static SteamManager s_instance;
     private static SteamManager Instance
