@@ -150,7 +150,7 @@ public class BulletCtl : MonoBehaviour {
 			if (i == 0) continue;
 			GameObject bullet;
 			if (CurrPoolCtl != null) bullet = CurrPoolCtl.GetPooledInstance (CurrPoolCtl);
-			else bullet = Instantiate(go, new Vector3(tr.position.x, tr.position.y, tr.position.z), tr.rotation) as GameObject;
+			else bullet = Instantiate(go, new Vector3(tr.position.x, tr.position.y, tr.position.z), tr.rotation);
 			bullet.GetComponent<Rigidbody>().velocity = Vector3.zero;
 			BulletCtl currBul = bullet.GetComponent<BulletCtl>();
 			currBul.ParamsCopy (this);
@@ -205,7 +205,7 @@ public class BulletCtl : MonoBehaviour {
 				for (int i = 0; i < maxFrag; i++) {
 					GameObject bullet;
 					if (CurrPoolCtl != null) bullet = CurrPoolCtl.GetPooledInstance (CurrPoolCtl);
-					else bullet = Instantiate(go, new Vector3(tr.position.x, tr.position.y, tr.position.z), tr.rotation) as GameObject;
+					else bullet = Instantiate(go, new Vector3(tr.position.x, tr.position.y, tr.position.z), tr.rotation);
 					bullet.GetComponent<Rigidbody>().velocity = Vector3.zero;
 					BulletCtl currBul = bullet.GetComponent<BulletCtl>();
 					currBul.ParamsCopy (this);

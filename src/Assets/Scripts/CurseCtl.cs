@@ -105,7 +105,7 @@ public class CurseCtl : MonoBehaviour {
 
 	public void CurseStart (int cDamage, tCurse cCurseType, Color cColorDamage, float cCurseTime, eSkill cSkill = eSkill.None) {
 		if (aCurse[(int) cCurseType].CurseTime <= 0 && aCurseEffectSpawn[(int) cCurseType] == null && aCurseSp[(int) cCurseType] != null && GV.cPrefabCtl.CurseAnim[(int) cCurseType] != null && CurseDef != cCurseType) {
-			GameObject tmpGO = Instantiate (GV.cPrefabCtl.CurseAnim[(int) cCurseType], aCurseSp[(int) cCurseType].position, aCurseSp[(int) cCurseType].rotation) as GameObject;
+			GameObject tmpGO = Instantiate (GV.cPrefabCtl.CurseAnim[(int) cCurseType], aCurseSp[(int) cCurseType].position, aCurseSp[(int) cCurseType].rotation);
 			tmpGO.transform.parent = aCurseSp[(int) cCurseType];
 			tmpGO.transform.localScale = aCurseSp[(int) cCurseType].localScale;
 			if (!tmpGO.activeSelf) tmpGO.SetActive (true);

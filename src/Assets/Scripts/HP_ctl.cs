@@ -812,7 +812,7 @@ public class HP_ctl : MonoBehaviour
 
             AchiveLoader.SetCntValue((eLocType)GV.vSave.InWorld, GV.MyHeroWeapon.WeaponType, SkillDmg, IdDood, tmpCnt, 1);
 
-            ((GV.cDungeon.CurrentRoom.cGameRoom)).GetComponentInChildren<MyShake>().Shake(0.4f, 0.05f);
+            GV.cDungeon.CurrentRoom.cGameRoom.GetComponentInChildren<MyShake>().Shake(0.4f, 0.05f);
 
             cRoom.cGameRoom.CheckState();
 
@@ -822,7 +822,7 @@ public class HP_ctl : MonoBehaviour
         if (go.CompareTag("Hero"))
         {
             tmpV3 = tr.position;
-            GameObject Expl = (GameObject)Instantiate(GV.cPrefabCtl.DeathGG, tmpV3, tr.rotation);
+            GameObject Expl = Instantiate(GV.cPrefabCtl.DeathGG, tmpV3, tr.rotation);
             if (!Expl.activeSelf)
             {
                 Expl.SetActive(true);

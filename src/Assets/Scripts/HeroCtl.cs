@@ -686,7 +686,7 @@ public class HeroCtl : MonoBehaviour
         if (CurrWeaponIdx >= WeaponsList.Length) CurrWeaponIdx = 0;
         if (WeaponsList[CurrWeaponIdx] != null)
         {
-            CurrWeapon = Instantiate(WeaponsList[CurrWeaponIdx], WeaponSp.position, WeaponSp.rotation) as GameObject;
+            CurrWeapon = Instantiate(WeaponsList[CurrWeaponIdx], WeaponSp.position, WeaponSp.rotation);
             CurrWeapon.transform.parent = WeaponSp.parent;
             CurrWeapon.SetActive(true);
         }
@@ -772,7 +772,7 @@ public class HeroCtl : MonoBehaviour
             if ((SA.ArtSkill == eSkill.Shield) || (SA.ArtSkill == eSkill.Bomb) || (SA.ArtSkill == eSkill.Mines) || (SA.ArtSkill == eSkill.TeslaTower))
                 SkTr = ActSkilSpCentr;
 
-            currSkills[CurrSkillIdx] = Instantiate(newSkillsList[(int)SA.ArtSkill], SkTr.position, SkTr.rotation) as GameObject;
+            currSkills[CurrSkillIdx] = Instantiate(newSkillsList[(int)SA.ArtSkill], SkTr.position, SkTr.rotation);
             currSkills[CurrSkillIdx].transform.parent = SkTr;
             currSkills[CurrSkillIdx].transform.localPosition = Vector3.zero;
             currSkills[CurrSkillIdx].SetActive(true);

@@ -258,7 +258,7 @@ public class SkillCtl : MonoBehaviour
             // ---------
             if (PreAOE != null)
             {
-                var tmpAOE = (GameObject)Instantiate(PreAOE, t.position, t.rotation);
+                var tmpAOE = Instantiate(PreAOE, t.position, t.rotation);
                 tmpAOE.transform.parent = t;
                 tmpAOE.transform.localPosition = Vector3.zero;
                 if (SkillType == eSkill.BlackHole || SkillType == eSkill.TeslaTower || SkillType == eSkill.Bomb || SkillArt.ArtSkill == eSkill.Mines)
@@ -269,7 +269,7 @@ public class SkillCtl : MonoBehaviour
                 //-------------- trail
                 if (TrailSprite != null)
                 {
-                    var tmpOAETrail = (GameObject)Instantiate(GV.cPrefabCtl.OAETrail, t.position, t.rotation);
+                    var tmpOAETrail = Instantiate(GV.cPrefabCtl.OAETrail, t.position, t.rotation);
                     var tmpSpr = tmpOAETrail.GetComponentInChildren<SpriteRenderer>();
                     tmpSpr.sprite = TrailSprite;
                     tmpSpr.color = TrailColor;
@@ -315,7 +315,7 @@ public class SkillCtl : MonoBehaviour
                     tmpDI.SpawnItems = new GameObject[1];
                     for (int i = 0; i < 1; i++)
                     {
-                        var tmpPreBombMine = (GameObject)Instantiate(PreBombMine, t.position, t.rotation);
+                        var tmpPreBombMine = Instantiate(PreBombMine, t.position, t.rotation);
                         tmpPreBombMine.transform.parent = tmpAOE.transform;
                         tmpPreBombMine.transform.localPosition = Vector3.zero;
                         tmpPreBombMine.transform.localRotation = Quaternion.identity;

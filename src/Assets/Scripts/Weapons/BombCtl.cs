@@ -34,7 +34,7 @@ public class BombCtl : MonoBehaviour {
     IEnumerator ieExplotion(float cTimeExpl) {
         cAudioCtl.PlayStart(0.2f);
         yield return new WaitForSeconds(cTimeExpl);
-        GameObject Expl = (GameObject)Instantiate(GV.cPrefabCtl.BombExpl, transform.position, transform.rotation);
+        GameObject Expl = Instantiate(GV.cPrefabCtl.BombExpl, transform.position, transform.rotation);
         Expl.transform.rotation = Quaternion.Euler(0, 0, 0);
         Expl.GetComponentInChildren<DamagerCtl>().BaseDamage = cDamagerCtl.BaseDamage;
         Expl.GetComponent<DestroyAfter>().DestrAfter(0.6f);
