@@ -210,7 +210,7 @@ public class HP_ctl : MonoBehaviour
         {
             if (cDamage < 0)
             {
-                CurseCtl tmpCur = new CurseCtl();
+                CurseCtl tmpCur;
                 if (currMonster != null)
                 {
                     tmpCur = currMonster.GetComponent<CurseCtl>();
@@ -364,7 +364,7 @@ public class HP_ctl : MonoBehaviour
             HPBarSprite.transform.localScale = new Vector3(1.0f - currHP / maxHP, HPBarSprite.transform.localScale.y);
         }
 
-        if (currMonster != null && ShieldSP != null && bShielded && bShielded)
+        if (currMonster != null && ShieldSP != null && bShielded)
         {
             if (currHP + currShieldHP <= maxHP)
             {

@@ -1150,11 +1150,7 @@ public class HeroCtl : MonoBehaviour
     }
     private float GetDir(float Delta)
     {
-        float Res = 0;
-
-        Res = Delta;
-
-        return Res;
+        return Delta;
     }
 
     public bool Attaching = false;
@@ -1316,9 +1312,8 @@ public class HeroCtl : MonoBehaviour
         Vector3 RulkaWorld = Vector3.zero;
 
         // Выключаем курсор игрока.
-        bool b1 = false;
-        b1 = true;
-        if ((GV.cAllControllers.pInGame.controllers.joystickCount != 0) || (b1 == true))
+        bool bAimWithoutJoystick = true;
+        if ((GV.cAllControllers.pInGame.controllers.joystickCount != 0) || (bAimWithoutJoystick == true))
         {
             // Направление выстрела.
             float ShootH = -GV.cAllControllers.pInGame.GetAxis("ShootH");
@@ -1339,8 +1334,6 @@ public class HeroCtl : MonoBehaviour
                 {
                     deltaMouseX = 0;
                     deltaMouseY = 0;
-                    Vector2 ZzTd = Tr.position;
-                    ZzTd.y -= 100;
                     RulkaVisible = false;
                 }
             }
