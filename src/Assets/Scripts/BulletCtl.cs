@@ -145,7 +145,7 @@ public class BulletCtl : MonoBehaviour {
 	IEnumerator DoArc () {
 		if (Mod1 != eMod.Arc && Mod2 != eMod.Arc && Mod3 != eMod.Arc && ModWeapon != eMod.Arc) yield break;
 		if (isUseArc) yield break;
-		float Angel = 20f;
+		float Angle = 20f;
 		for (int i = -1; i<= 1; i++) {
 			if (i == 0) continue;
 			GameObject bullet;
@@ -160,7 +160,7 @@ public class BulletCtl : MonoBehaviour {
 			currBul.tr.position = tr.position;
 			currBul.tr.parent = tr.parent;
 			currBul.tr.localScale = tr.localScale;
-			currBul.tr.rotation *= Quaternion.Euler (0, 0, Angel * i);
+			currBul.tr.rotation *= Quaternion.Euler (0, 0, Angle * i);
 			currBul.tr.position += bullet.transform.right / 10;
 			bullet.SetActive(true);
 			currBul.Init (cDamagerCtl.DamageType);
@@ -190,7 +190,7 @@ public class BulletCtl : MonoBehaviour {
 
 			if (!isUseFragAmmo4 && !isWallKiller) 
 			{
-				float Angel = 90f;
+				float Angle = 90f;
 				int maxFrag = 4;
 				if (
 					Mod1 == eMod.FragAmmo8 ||
@@ -199,7 +199,7 @@ public class BulletCtl : MonoBehaviour {
 					ModWeapon == eMod.FragAmmo8
 					) 
 				{
-					Angel = 45f;
+					Angle = 45f;
 					maxFrag = 8;
 				}
 				for (int i = 0; i < maxFrag; i++) {

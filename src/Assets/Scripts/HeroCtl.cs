@@ -693,8 +693,8 @@ public class HeroCtl : MonoBehaviour
         GV.MyHeroWeapon = CurrWeapon.GetComponent<WeaponCtl>();
 
         // Выбираем пулю.
-        int g2 = GV.MyHero.EquipArt[9];
-        int MiniCity = int.Parse(g2.ToString().Substring(0, 1));
+        int WeaponArtId = GV.MyHero.EquipArt[9];
+        int MiniCity = int.Parse(WeaponArtId.ToString().Substring(0, 1));
         MiniCity--;
 
         if (tWeapon == eWeapon.Punch)
@@ -705,7 +705,7 @@ public class HeroCtl : MonoBehaviour
 
         // Назначаем спрайты анимации от текущего оружия
         // ------
-        ArtefactString CurArt = GV.cArtefactMngr.GetArtStrById(g2);
+        ArtefactString CurArt = GV.cArtefactMngr.GetArtStrById(WeaponArtId);
 
         // Обнуляем.
         SpriteRenderer[] S = arrWeaponSrpiteCtl[0].SprArr;
