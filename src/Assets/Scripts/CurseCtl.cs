@@ -76,7 +76,7 @@ public class CurseCtl : MonoBehaviour {
 				while (i < 10) {
 					if (aCurse[i].CurseTime > 0) {
 						aCurse[i].CurseTime--;
-						if (aCurse[i].CurseTime < 2 && !aCurse[i].bDamaged && i != 9) {
+						if (aCurse[i].CurseTime < 2 && !aCurse[i].bDamaged && i != (int) tCurse.slide) {
 							if ((int) CurseDef == i) {
 								GV.cPrefabCtl.cAudioCtl.PlayAnother (0.2f, 1);
 								cHPCtl.ChangeHP (- (int) cHPCtl.maxHP, false, eSkill.None, eDamageType.none);
@@ -84,7 +84,7 @@ public class CurseCtl : MonoBehaviour {
 							else cHPCtl.ChangeHP (aCurse[i].BaseDamage, true, aCurse[i].CurseSkill);
 							aCurse[i].bDamaged = true;
 						}
-						if (i == 3) {
+						if (i == (int) tCurse.poison) {
 							if ((int) CurseDef == i) {
 								cHPCtl.ChangeHP (- (int) cHPCtl.maxHP, false, eSkill.None, eDamageType.none);
 							}

@@ -1277,7 +1277,7 @@ public class HeroCtl : MonoBehaviour
                     Weakness = cCurse.aCurse[i].MoveWeakness;
             }
 
-            if (cCurse.aCurse[9].CurseTime > 0)
+            if (cCurse.aCurse[(int)tCurse.slide].CurseTime > 0)
             {
                 // Ручное торможение.
                 return;
