@@ -112,10 +112,10 @@ public class MonsterCtl : MonoBehaviour
 
         if (bChosen && oChosen != null)
         {
-            GameObject Spec3 = Instantiate(oChosen, tr.position, tr.rotation);
-            Spec3.transform.parent = tr;
-            Spec3.transform.localPosition = Vector3.zero;
-            Spec3.SetActive(true);
+            GameObject goChosen = Instantiate(oChosen, tr.position, tr.rotation);
+            goChosen.transform.parent = tr;
+            goChosen.transform.localPosition = Vector3.zero;
+            goChosen.SetActive(true);
         }
 
         StartCoroutine("CheckState");
@@ -128,12 +128,12 @@ public class MonsterCtl : MonoBehaviour
     }
 
     // проверка допустимого передвижения в зависимости от текущей комнаты после кика
-    public void DoKick(Vector3 KickerTr)
+    public void DoKick(Vector3 KickDir)
     {
-        StartCoroutine(ieDoKick(KickerTr));
+        StartCoroutine(ieDoKick(KickDir));
     }
 
-    public IEnumerator ieDoKick(Vector3 KickerTr)
+    public IEnumerator ieDoKick(Vector3 KickDir)
     {
         if (isKicked) yield break;
         if (cBossCtl != null) yield break;
@@ -141,7 +141,7 @@ public class MonsterCtl : MonoBehaviour
 
         isKicked = true;
         Vector3 tmpV = Rigi.velocity;
-        Rigi.AddForce(KickerTr * 30000);
+        Rigi.AddForce(KickDir * 30000);
         yield return new WaitForSeconds(0.1f);
         Rigi.velocity = tmpV;
         isKicked = false;
@@ -276,9 +276,9 @@ public class MonsterCtl : MonoBehaviour
                             Weakness = 0;
                             if (cCurse != null)
                             {
-                                for(int tmptmp = 0; tmptmp < 10; ++tmptmp)
-                                    if (cCurse.aCurse[tmptmp].MoveWeakness > Weakness)
-                                        Weakness = cCurse.aCurse[tmptmp].MoveWeakness;
+                                for(int i = 0; i < 10; ++i)
+                                    if (cCurse.aCurse[i].MoveWeakness > Weakness)
+                                        Weakness = cCurse.aCurse[i].MoveWeakness;
                             }
 
                             int cDir = Random.Range(0, 5);

@@ -185,7 +185,7 @@ public class BossCtl : MonoBehaviour
 
                 tmpPos = new Vector3(0.44867706f, -0.85508466f, 0.1f);
 
-                if ((bool)GV.vSave.bBigBossKilled)
+                if (GV.vSave.bBigBossKilled)
                 {
                     gameObject.GetComponent<DepthCtl>().enabled = false;
                     tmpPos = new Vector3(0.44867706f, -0.85508466f, 10000f);
@@ -213,7 +213,7 @@ public class BossCtl : MonoBehaviour
         if (currHP > maxHP) currHP = maxHP;
         if (currHP < 0) currHP = 0;
 
-        if ((bool)GV.vSave.bBigBossKilled && cBossType == eBossType.Teacher)
+        if (GV.vSave.bBigBossKilled && cBossType == eBossType.Teacher)
         {
             if (currMonster != null && currMonster.cRoom.GRStatus == tGameRoomStatus.battle )
             {
@@ -261,13 +261,13 @@ public class BossCtl : MonoBehaviour
     public IEnumerator ShowMininBossName()
     {
 
-        if (GV.cGuiCtl.cMiniBossName != null && GV.cGT == 0)
+        if (GV.cGuiCtl.cMiniBossName != null && GV.cGT == eGT.ZT)
         {
             GV.cGuiCtl.cMiniBossName.text = DoodlesLoader.GI.GetMiniBossName();
             GV.cGuiCtl.cMiniBossName.transform.parent.gameObject.SetActive(true);
         }
         yield return new WaitForSeconds(3f);
-        if (GV.cGuiCtl.cMiniBossName != null && GV.cGT == 0)
+        if (GV.cGuiCtl.cMiniBossName != null && GV.cGT == eGT.ZT)
         {
             GV.cGuiCtl.cMiniBossName.transform.parent.gameObject.SetActive(false);
         }
@@ -372,7 +372,7 @@ public class BossCtl : MonoBehaviour
                 tmpHP.maxHP += GV.MyHeroWeapon.BaseMobHP * 2;
                 tmpHP.currHP = tmpHP.maxHP;
                 tmpHP.ChangeHP(0);
-                if ((bool)tmpHP.GetComponent<AudioCtl>())
+                if (tmpHP.GetComponent<AudioCtl>())
                 {
                     tmpHP.GetComponent<AudioCtl>().PlayStart(0.2f);
                 }
@@ -405,7 +405,7 @@ public class BossCtl : MonoBehaviour
         {
             Vector3 tmpV3 = tr.localPosition;
             GameObject tmpExpl = GV.cPrefabCtl.SpawnObj(BossPhase2[0], tmpV3, tr.localRotation, tr.localScale, tr.parent);
-            if ((bool)tmpExpl.GetComponent<AudioCtl>())
+            if (tmpExpl.GetComponent<AudioCtl>())
             {
                 tmpExpl.GetComponent<AudioCtl>().PlayStart(0.2f);
             }
@@ -505,7 +505,7 @@ public class BossCtl : MonoBehaviour
 
             Vector3 tmpV3 = tr.localPosition;
             GameObject tmpExpl = GV.cPrefabCtl.SpawnObj(BossPhase2[0], tmpV3, tr.localRotation, tr.localScale, tr.parent);
-            if ((bool)tmpExpl.GetComponent<AudioCtl>())
+            if (tmpExpl.GetComponent<AudioCtl>())
             {
                 tmpExpl.GetComponent<AudioCtl>().PlayStart(0.2f);
             }
@@ -522,7 +522,7 @@ public class BossCtl : MonoBehaviour
                 tmpExpl.GetComponent<ExplotionCtl>().Init(eDamageType.Doodledmg);
             }
             tmpExpl = GV.cPrefabCtl.SpawnObj(BossPhase2[1], tmpV3, tr.localRotation, tr.localScale, tr.parent);
-            if ((bool)tmpExpl.GetComponent<AudioCtl>())
+            if (tmpExpl.GetComponent<AudioCtl>())
             {
                 tmpExpl.GetComponent<AudioCtl>().PlayStart(0.2f);
             }
@@ -547,7 +547,7 @@ public class BossCtl : MonoBehaviour
             if (cBossType == eBossType.Teacher)
             {
                 currMonster.cBossCtl = this;
-                for (int i = 0; i < ((int)GV.MyHeroWeapon.BaseMobHP / 100 + 1); i++)
+                for (int i = 0; i < (GV.MyHeroWeapon.BaseMobHP / 100 + 1); i++)
                 {
                     Vector3 tmpLocalPos = currMonster.GetRandomSp();
                     GameObject TpObj = GV.cPrefabCtl.SpawnObj(GV.cPrefabCtl.TeleportEffectOut, tmpLocalPos, Quaternion.identity, Vector3.zero, currMonster.cRoom.cGameRoom.RoomObjs);
