@@ -199,7 +199,7 @@ public class Dungeon : MonoBehaviour {
         }
         cGG = AvaibleHeroes[GV.vSave.currSuitIdx];
 
-        GameObject HeroObj =Instantiate(cGG, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject HeroObj =Instantiate(cGG, Vector3.zero, Quaternion.identity);
         if(!HeroObj.activeSelf)
             HeroObj.SetActive(true);
         GV.cDungeon.Heroes = new GameObject[10];
@@ -422,76 +422,71 @@ public class Dungeon : MonoBehaviour {
     void GenerateGameRooms() {
         if(!RoomBasicPrefab.activeSelf)
             RoomBasicPrefab.SetActive(true);
-        Room room;
-        foreach(Room r in rooms) {
-            room = r;
+        foreach(Room room in rooms) {
             if(room == null)
                 continue;
             float roomX = room.x * ROOM_SIZE_X;
             float roomY = room.y * ROOM_SIZE_Y;
 
-            GameObject roomPos =	Instantiate(RoomBasicPrefab, new Vector3(roomX, roomY, 0), Quaternion.identity) as GameObject;
-            GameRoom cGameRoom = roomPos.GetComponent<GameRoom>();
+            GameObject goRoom =	Instantiate(RoomBasicPrefab, new Vector3(roomX, roomY, 0), Quaternion.identity);
+            GameRoom cGameRoom = goRoom.GetComponent<GameRoom>();
 
             cGameRoom.room = room;
 
             room.cGameRoom = cGameRoom;
-            room.go = roomPos;
+            room.go = goRoom;
             switch(room.cRoomType) {
                 case eRoomType.battle_room:
-                    roomPos.name = "Battle Room " + room.x + " " + room.y;
+                    goRoom.name = "Battle Room " + room.x + " " + room.y;
 					break;
 				case eRoomType.lumber_room:
-                    roomPos.name = "Lumber Room";
+                    goRoom.name = "Lumber Room";
 					break;
 				case eRoomType.science_room:
-                    roomPos.name = "Science Room";
+                    goRoom.name = "Science Room";
 					break;
 				case eRoomType.shop_room:
-                    roomPos.name = "Shop Room";
+                    goRoom.name = "Shop Room";
                     break;
                 case eRoomType.quest_room:
                     questRoom = room;
-                    roomPos.name = "Quest Room";
+                    goRoom.name = "Quest Room";
                     break;
                 case eRoomType.quest_end:
                     questRoom = room;
-                    roomPos.name = "Quest Room end";
+                    goRoom.name = "Quest Room end";
                     break;
                 case eRoomType.miniboss_room:
-                    roomPos.name = "Miniboss Room";
+                    goRoom.name = "Miniboss Room";
                     break;
                 case eRoomType.secret_room:
-                    roomPos.name = "Secret Room";
+                    goRoom.name = "Secret Room";
                     break;
                 case eRoomType.alchemy_room:
-                    roomPos.name = "Alchemy Room";
+                    goRoom.name = "Alchemy Room";
                     break;
                 case eRoomType.arcade_room:
-                    roomPos.name = "Arcade Room";
+                    goRoom.name = "Arcade Room";
                     break;
 				case eRoomType.boss_room:
 					bossRoom = room;
-                    roomPos.name = "Boss Room";
+                    goRoom.name = "Boss Room";
 					break;
                 case eRoomType.boss_coins:
 					bossRoom = room;
-                    roomPos.name = "Boss Coins Room";
+                    goRoom.name = "Boss Coins Room";
 					break;
 				default :
-                    roomPos.name = "Room " + room.x + " " + room.y;
+                    goRoom.name = "Room " + room.x + " " + room.y;
 					break;
 			}
             if(room.IsFirstNode())
-                roomPos.name = "First room " + room.x + " " + room.y;
+                goRoom.name = "First room " + room.x + " " + room.y;
             cGameRoom.Init();
 
             int iObx = Random.Range(2, GV.vSave.CurrWorld + GV.vSave.CurrLevel + 1);
             if(room.cRoomType != eRoomType.boss_coins && room.cRoomType != eRoomType.quest_room) {
-                tRoomObj rObject;
-
-                foreach(tRoomObj itmp in room.RoomObjects) {
-                    rObject = itmp;
+                foreach(tRoomObj rObject in room.RoomObjects) {
                     if(rObject == null)
                         continue;
                     if(iObx <= 0 && rObject.TypeRoomObj == eCellType.Doodle)
@@ -567,9 +562,7 @@ public class Dungeon : MonoBehaviour {
 	
 	public int GetCountRooms() {
 		int count = 0;
-		Room room;
-		foreach(Room r in rooms) {
-			room = r;
+		foreach(Room room in rooms) {
 			if(room!=null)
 				count++;
 		}

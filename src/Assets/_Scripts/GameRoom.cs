@@ -113,7 +113,7 @@ public class GameRoom : MonoBehaviour
 
 			//если комната не включенна, то включаем (но без иконок)
 			if(room.GetLeft() != null)
-			if((int)room.GetLeft().cGameRoom.RoomVisible < 2)
+			if(room.GetLeft().cGameRoom.RoomVisible < eRoomVisType.FullVisible)
 			if(room.IsConnectedTo(room.GetLeft()))
 			if(room.GetLeft().cRoomType != eRoomType.secret_room)
 			{
@@ -123,7 +123,7 @@ public class GameRoom : MonoBehaviour
 			}
 
 			if(room.GetRight() != null)
-			if((int)room.GetRight().cGameRoom.RoomVisible < 2)
+			if(room.GetRight().cGameRoom.RoomVisible < eRoomVisType.FullVisible)
 			if(room.IsConnectedTo(room.GetRight()))
 			if(room.GetRight().cRoomType != eRoomType.secret_room)
 			{
@@ -133,7 +133,7 @@ public class GameRoom : MonoBehaviour
 			}
 
 			if(room.GetTop() != null)
-			if((int)room.GetTop().cGameRoom.RoomVisible < 2)
+			if(room.GetTop().cGameRoom.RoomVisible < eRoomVisType.FullVisible)
 			if(room.IsConnectedTo(room.GetTop()))
 			if(room.GetTop().cRoomType != eRoomType.secret_room)
 			{
@@ -143,7 +143,7 @@ public class GameRoom : MonoBehaviour
 			}
 
 			if(room.GetBottom() != null)
-			if((int)room.GetBottom().cGameRoom.RoomVisible < 2)
+			if(room.GetBottom().cGameRoom.RoomVisible < eRoomVisType.FullVisible)
 			if(room.IsConnectedTo(room.GetBottom()))
 			if(room.GetBottom().cRoomType != eRoomType.secret_room)
 			{

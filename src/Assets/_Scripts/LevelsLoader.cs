@@ -150,17 +150,17 @@ public class LevelsLoader
 			if(lines[i] != string.Empty && lines[i].IndexOf(";") != 0 && lines[i].IndexOf(",") != 0)
 			{
 				//загружаем новый тип данных
-				LevelsString NewChar = new LevelsString(lines[i],cCols);
+				LevelsString NewLevelStr = new LevelsString(lines[i],cCols);
 				
 				//!если босс уровням для второго мира (или все уровни для других лаунчеров)
-				if((NewChar.LevelID != 72 && NewChar.LevelID != 73) || GV.vSave.CurrWorld != 2)
+				if((NewLevelStr.LevelID != 72 && NewLevelStr.LevelID != 73) || GV.vSave.CurrWorld != 2)
 				{
 					//и добавляем в общую базу
-					GI.LevelsStaff.Add(NewChar.LevelID*10 + NewChar.LevelRow,NewChar);
+					GI.LevelsStaff.Add(NewLevelStr.LevelID*10 + NewLevelStr.LevelRow,NewLevelStr);
 				
 
-					if(NewChar.LevelRow == 1)
-					GI.RandomLevelsStaff.Add(NewChar.LevelID);
+					if(NewLevelStr.LevelRow == 1)
+					GI.RandomLevelsStaff.Add(NewLevelStr.LevelID);
 				}
 			}
 		}
