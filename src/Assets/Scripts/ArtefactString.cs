@@ -56,7 +56,7 @@ public class ArtefactString
 				curStr = cModArt[i];
 				if (curStr != null && curStr != string.Empty)
 				{
-					this.ArtType = (eArtefact)(int)Enum.Parse(typeof(eArtefact), curStr, true);
+					this.ArtType = (eArtefact)Enum.Parse(typeof(eArtefact), curStr, true);
 				}
 			}
 			if (cCols[i].IndexOf("Тип мода") >= 0)
@@ -64,7 +64,7 @@ public class ArtefactString
 				curStr = cModArt[i];
 				if (curStr != null && curStr != string.Empty)
 				{
-					this.ArtTypeMod = (eMod)(int)Enum.Parse(typeof(eMod), curStr, true);
+					this.ArtTypeMod = (eMod)Enum.Parse(typeof(eMod), curStr, true);
 				}
 			}
 			if (cCols[i].IndexOf("Эффект мода") >= 0) { int.TryParse(cModArt[i], out this.ArtDmg); }
@@ -75,7 +75,7 @@ public class ArtefactString
 				curStr = cModArt[i];
 				if (curStr != null && curStr != string.Empty)
 				{
-					this.ArtTypeWeapon = (eWeapon)(int)Enum.Parse(typeof(eWeapon), curStr, true);
+					this.ArtTypeWeapon = (eWeapon)Enum.Parse(typeof(eWeapon), curStr, true);
 				}
 			}
 			if (cCols[i] == "Тип скилла")
@@ -83,7 +83,7 @@ public class ArtefactString
 				curStr = cModArt[i];
 				if (curStr != null && curStr != string.Empty)
 				{
-					this.ArtSkill = (eSkill)(int)Enum.Parse(typeof(eSkill), curStr, true);
+					this.ArtSkill = (eSkill)Enum.Parse(typeof(eSkill), curStr, true);
 				}
 			}
 			if (cCols[i].IndexOf("Эффект скилла (дмг/ХП)") >= 0) { int.TryParse(cModArt[i], out this.ArtActiveSkillDmg); }

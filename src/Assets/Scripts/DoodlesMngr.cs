@@ -21,7 +21,7 @@ public class DoodlesMngr : MonoBehaviour {
                 TargetPrefab = cCurWorldPrefabs.Monsters[(cDoodGroupIndex)];
             }
             if (TargetPrefab != null) {
-                cDoodle = GameObject.Instantiate(TargetPrefab, TargetPrefab.transform.position, TargetPrefab.transform.rotation) as GameObject;
+                cDoodle = GameObject.Instantiate(TargetPrefab, TargetPrefab.transform.position, TargetPrefab.transform.rotation);
                 cDoodle.SetActive(true);
                 cDoodle.transform.parent = trParent;
                 cDoodle.transform.localScale = TargetPrefab.transform.localScale;
@@ -58,7 +58,7 @@ public class DoodlesMngr : MonoBehaviour {
                     if (cMonsterHP.ShieldSP != null) {
                         if (cMonsterHP.HPShieldBarSprite)
                             cMonsterHP.HPShieldBarSprite.transform.localScale = new Vector3(cMonsterHP.currShieldHP/ cMonsterHP.currHP, cMonsterHP.HPShieldBarSprite.transform.localScale.y);
-                        cMonsterHP.ShieldBody = GameObject.Instantiate(GV.cPrefabCtl.Shield, cMonsterHP.ShieldSP.position, cMonsterHP.ShieldSP.rotation) as GameObject;
+                        cMonsterHP.ShieldBody = GameObject.Instantiate(GV.cPrefabCtl.Shield, cMonsterHP.ShieldSP.position, cMonsterHP.ShieldSP.rotation);
                         cMonsterHP.ShieldBody.transform.parent = cMonsterHP.ShieldSP;
                         cMonsterHP.ShieldBody.transform.localScale = cMonsterHP.ShieldSP.localScale;
                         cMonsterHP.ShieldBody.transform.localRotation = cMonsterHP.ShieldSP.localRotation;
@@ -72,7 +72,7 @@ public class DoodlesMngr : MonoBehaviour {
     }
 
     public Sprite GetDoodSprite(DoodlesString TmpDoodStr, string SpriteType, Sprite DefSpite) {
-        Sprite vret= new Sprite();
+        Sprite vret;
         if (GV.cGT==eGT.SI)
             vret = Resources.Load<Sprite>("spSsi_" + TmpDoodStr.DoodID.ToString() + "_" + SpriteType);
         else
@@ -86,8 +86,7 @@ public class DoodlesMngr : MonoBehaviour {
 
     public GameObject GetRandomDood(Vector3 DoodPos, Transform trParent,Room csRoom) {
         int cDoodId= DoodlesLoader.GI.GetNextFromDoodleRandom();
-        GameObject cDoodle = GetDoodle(cDoodId, DoodPos, trParent, csRoom);
-        return cDoodle;
+        return GetDoodle(cDoodId, DoodPos, trParent, csRoom);
     }
 
     public GameObject GetRandomMiniBoss(Vector3 DoodPos, Transform trParent, Room csRoom) {

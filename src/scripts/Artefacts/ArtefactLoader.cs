@@ -108,14 +108,14 @@ public class ArtefactLoader
 		string[] lines = data.Split("\n"[0]);
 
 		GI.ArtefactStaff.Clear();
-		string[] tmpS = new string[] {};
+		string[] cCols = new string[] {};
 		for(int i=0;i<lines.Length;i++){
 			if (i == 0) {
-				tmpS = lines [i].Split (";" [0]);
+				cCols = lines [i].Split (";" [0]);
 			} else if (lines [i] != string.Empty) {
 				if (lines [i].IndexOf (";") != 0) {
 					if (lines [i].IndexOf (",") != 0) {
-						ArtefactString tmpStr = new ArtefactString (lines [i], tmpS);
+						ArtefactString tmpStr = new ArtefactString (lines [i], cCols);
 						GI.ArtefactStaff.Add (tmpStr.ArtID, tmpStr);
 						int idx =int.Parse( tmpStr.ArtID.ToString().Substring (0,1));
 						GI.ThingsOrder[idx-1].Add(tmpStr.ArtID);

@@ -13,7 +13,7 @@ public class ArtefactMngr : MonoBehaviour {
 		GameObject go = null;
 		ArtefactString tmpArt;
 		if (ArtefactLoader.GI.ArtefactStaff.TryGetValue (ArtID, out tmpArt)) {
-			go = Instantiate (PreArt, PreArt.transform.position, PreArt.transform.rotation) as GameObject;
+			go = Instantiate (PreArt, PreArt.transform.position, PreArt.transform.rotation);
 			go.SetActive (true);
 			go.transform.parent = trParent;
 			go.transform.localScale = PreArt.transform.localScale;

@@ -95,14 +95,12 @@ public class PrefabCtl : MonoBehaviour {
     public Sprite GetPortalOutSprite() {
         int n = GV.vSave.CurrWorld - 1;
         PrefabContainer cPrefabContainer = Worlds[n];
-        Sprite cImg = cPrefabContainer.PortalsOutSprites[GV.vSave.CurrLevel];
-        return cImg;
+        return cPrefabContainer.PortalsOutSprites[GV.vSave.CurrLevel];
     }
     public Sprite GetPortalInSprite() {
         int n = GV.vSave.CurrWorld - 1;
         PrefabContainer cPrefabContainer = Worlds[n];
-        Sprite cImg = cPrefabContainer.PortalsInSprites[GV.vSave.CurrLevel];
-        return cImg;
+        return cPrefabContainer.PortalsInSprites[GV.vSave.CurrLevel];
     }
     void Start () {
         GV.cPrefabCtl = this;
@@ -120,7 +118,7 @@ public class PrefabCtl : MonoBehaviour {
             cGO = tmpPool.GetPooledInstance(null);
         }
         else {
-            cGO = (GameObject)Instantiate(cPrefab);
+            cGO = Instantiate(cPrefab);
         }
         cGO.SetActive(true);
         cGO.transform.parent = cParent;
@@ -156,8 +154,7 @@ public class PrefabCtl : MonoBehaviour {
         if (cCurrWorld == -1) cCurrWorld = GV.vSave.CurrWorld - 1;
         GameObject cPrefab = Portals_out[cCurrWorld];
         if (cPrefab == null) return null;
-        GameObject cGO = SpawnObj(cPrefab, cPos, cRot, clocalScale, cParent);
-        return cGO;
+        return SpawnObj(cPrefab, cPos, cRot, clocalScale, cParent);
     }
     /// <summary>
     /// Выбирает обелиск для типа комнаты
@@ -188,10 +185,10 @@ public class PrefabCtl : MonoBehaviour {
         }
         if (cRoomType == eRoomType.boss_coins) {
             ObeliskCTL[] cObelisks = cGO.GetComponentsInChildren<ObeliskCTL>();
-            foreach (ObeliskCTL go in cObelisks) {
-                if (go != null) {
-                    go.cParent = cParent;
-                    go.Init();
+            foreach (ObeliskCTL rObelisk in cObelisks) {
+                if (rObelisk != null) {
+                    rObelisk.cParent = cParent;
+                    rObelisk.Init();
                 }
             }
         }
@@ -253,15 +250,14 @@ public class PrefabCtl : MonoBehaviour {
         GameObjContainer cGOContainer = cPrefabContainer.ObstaclesExpl[(int)cObstacleType];
         GameObject cPrefab = cGOContainer.GameObjs[Random.Range(0, cGOContainer.GameObjs.Length)];
         if (cPrefab == null) return null;
-        GameObject cGO = SpawnObj(cPrefab, cPos, cRot, clocalScale, cParent);
-        return cGO;
+        return SpawnObj(cPrefab, cPos, cRot, clocalScale, cParent);
     }
     public Sprite GetSprite(string SpriteName, string defSpriteName = "") {
-        Sprite cSprite = (Sprite)Resources.Load<Sprite>(SpriteName);
+        Sprite cSprite = Resources.Load<Sprite>(SpriteName);
         if (cSprite != null) {
             return cSprite;
         } else {
-            cSprite = (Sprite)Resources.Load<Sprite>(defSpriteName);
+            cSprite = Resources.Load<Sprite>(defSpriteName);
             if (cSprite != null) {
                 return cSprite;
             } else {
@@ -275,8 +271,7 @@ public class PrefabCtl : MonoBehaviour {
         PrefabContainer cPrefabContainer = Worlds[(int)cRaceType - 1];  //Поидее займёт меньше памяти, чем список в корабле
         GameObject cPrefab = cPrefabContainer.Ships[(int)cShipClass];
         if (cPrefab == null) return null;
-        GameObject cGO = SpawnObj(cPrefab, cPos, cRot, clocalScale, cParent);
-        return cGO;
+        return SpawnObj(cPrefab, cPos, cRot, clocalScale, cParent);
     }
     
     public void Init() {
