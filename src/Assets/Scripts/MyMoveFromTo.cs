@@ -17,12 +17,12 @@ public class MyMoveFromTo : MonoBehaviour
         StartCoroutine(ieMoveTo(cMovedTr, cDest, cDuration));
     }
 
-    IEnumerator ieMoveTo(Transform cMovedTr, Vector3 cDestinationTr, float cDuration)
+    IEnumerator ieMoveTo(Transform cMovedTr, Vector3 cDest, float cDuration)
     {
         float timer = 0;
         bool arrived = false;
         Vector3 startPos = cMovedTr.position;
-        Vector3 endPos = cDestinationTr;
+        Vector3 endPos = cDest;
         while (!arrived)
         {
             timer += Time.deltaTime;
@@ -42,7 +42,7 @@ public class MyMoveFromTo : MonoBehaviour
         StartCoroutine(ieMoveToParabola(cMovedTr, cDest, cDuration, cMoveZ));
     }
 
-    IEnumerator ieMoveToParabola(Transform cMovedTr, Vector3 cDestinationTr, float cDuration, float cMoveZ)
+    IEnumerator ieMoveToParabola(Transform cMovedTr, Vector3 cDest, float cDuration, float cMoveZ)
     {
         var tmpD = cMovedTr.GetComponent<DepthCtl>();
         if (tmpD != null)
@@ -53,7 +53,7 @@ public class MyMoveFromTo : MonoBehaviour
         bool arrived = false;
 
         Vector3 startPos = cMovedTr.position;
-        Vector3 endPos = cDestinationTr;
+        Vector3 endPos = cDest;
         float StartY = startPos.y;
         float EndY = endPos.y;
         float StartDist = Vector3.Distance(startPos, endPos);

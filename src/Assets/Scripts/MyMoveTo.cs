@@ -5,7 +5,7 @@ using UnityEngine;
 public class MyMoveTo : MonoBehaviour
 {
     Transform cMovedTr;
-    Vector3 cMovedV3;
+    Vector3 cDestinationV3;
     Transform cDestinationTr;
     float duration;
     bool Moved;
@@ -47,7 +47,7 @@ public class MyMoveTo : MonoBehaviour
     {
         if (Moved) return;
         Moved = true;
-        cMovedV3 = cDestLocal;
+        cDestinationV3 = cDestLocal;
         cMovedTr = transform;
         duration = cDuration;
 
@@ -59,7 +59,7 @@ public class MyMoveTo : MonoBehaviour
         float timer = 0;
         bool arrived = false;
         Vector3 startPos = cMovedTr.localPosition;
-        Vector3 endPos = cMovedV3;
+        Vector3 endPos = cDestinationV3;
         while (!arrived)
         {
             timer += Time.deltaTime;
